@@ -1,0 +1,21 @@
+using System;
+
+namespace WorkParamConfigToolWPF {
+	/// <summary>
+	/// Only one instance is allowed per assembly. LoadSettings reads the first one it finds.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Assembly, Inherited = false, AllowMultiple = false)]  
+	[System.Runtime.InteropServices.ComVisible(true)]
+	public class AssemblyDentalDBProductKindAttribute : Attribute {
+
+		String _produtKind;
+		public String ProductKind {
+			get { return _produtKind; }
+		}
+		public AssemblyDentalDBProductKindAttribute(String productKind) {			
+			_produtKind = productKind;
+		}
+
+	}    
+
+}

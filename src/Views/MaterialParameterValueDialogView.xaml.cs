@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace WorkParamConfigToolWPF.Views
+{
+    public partial class MaterialParameterValueDialogView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML and adds no behaviour of its own.
+        /// </summary>
+        public MaterialParameterValueDialogView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
