@@ -1,4 +1,3 @@
-using DentalDB.Properties;
 using System;
 using System.IO;
 using DentalDB;

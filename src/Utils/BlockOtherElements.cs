@@ -313,7 +313,7 @@ namespace WorkParamConfigToolWPF.Utils
                     Source = sender,
                 };
 
-                ((sender as Control).Parent as UIElement).RaiseEvent(eventArgs);
+                ((sender as Control).Parent as UIElement)?.RaiseEvent(eventArgs);
             }
         }
 
