@@ -13,7 +13,6 @@ using WorkParamConfigToolWPF.Utils;
 using DentalDB.DentalObjects.Utils;
 using System.Diagnostics;
 using Application = System.Windows.Application;
-using DentalConfig.Error;
 using DentalConfig.Utils;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

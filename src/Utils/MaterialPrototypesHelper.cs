@@ -3,7 +3,7 @@ using DentalDB.Base.WorkParameters.Model.Materials;
 using DentalDB.DentalObjects.Model;
 using DentalDB.DentalObjects.Utils;
 using System.Collections.Generic;
-using DentalConfig.ConfigBase;
+using static DentalConfig.ConfigBase;
 
 namespace WorkParamConfigToolWPF.Utils {
     public class MaterialPrototypeHelper {

@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight;
+using WorkParamConfigToolWPF.Services;
 
 namespace WorkParamConfigToolWPF.ViewModel
 {

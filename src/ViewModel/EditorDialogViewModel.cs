@@ -63,7 +63,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
             #region IValidationSetup
 
-            IValidationSetup<T> IValidationSetup<T>.Required(string message, params T[] nullValues)
+            IValidationSetup<T> IValidationSetup<T>.Required(string message, T[] nullValues)
             {
                 _requiredValidator = new PropertyValidator<T>(
                     ViewHelper.GetTranslation(message),

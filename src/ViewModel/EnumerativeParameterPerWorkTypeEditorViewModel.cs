@@ -42,14 +42,14 @@ namespace WorkParamConfigToolWPF.ViewModel
                 workType.GetOneLineDisplayName(),
                 businessObjectService.GetEnumerativeWorkDefinitionParameterValue(material, workType, parameter),
                 parameter.Values,
-                Enumerable.Empty<Tuple<string, DentalGUIHelper.RelayCommand>>());
+                Enumerable.Empty<Tuple<string, GalaSoft.MvvmLight.Command.RelayCommand>>());
         }
 
         protected override EnumerativeParameterValueViewModel CreateMaterialDefaultViewModel(System.Windows.Media.ImageSource image, string name, double value, NumericParameterEnumerative parameter)
                 {
                     // The material default row uses the same list of choices as the per-work-type
                     // rows, so the default can only be one of those entries.
-                    return new EnumerativeParameterValueViewModel(new MaterialDefaultImageViewModel(image), name, value, parameter.Values, Enumerable.Empty<Tuple<string, DentalGUIHelper.RelayCommand>>());
+                    return new EnumerativeParameterValueViewModel(new MaterialDefaultImageViewModel(image), name, value, parameter.Values, Enumerable.Empty<Tuple<string, GalaSoft.MvvmLight.Command.RelayCommand>>());
                 }
 
         protected override void ResetMaterialDefaultToParameterDefault(NumericParameterEnumerative parameter)

@@ -14,7 +14,7 @@ namespace WorkParamConfigToolWPF.ViewModel
     {
         private DoubleEnumValue _value;
 
-        public EnumerativeParameterValueViewModel(ParameterImage icon, string name, double value, IList<DoubleEnumValue> possibleValues, IEnumerable<Tuple<string, DentalGUIHelper.RelayCommand>> contextActions)
+        public EnumerativeParameterValueViewModel(ParameterImage icon, string name, double value, IList<DoubleEnumValue> possibleValues, IEnumerable<Tuple<string, GalaSoft.MvvmLight.Command.RelayCommand>> contextActions)
         {
             Icon = icon;
             DisplayName = name;

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Command;
 using System.ComponentModel;
 using System.Linq;
-using WorkParamConfigToolWPF.Models.Data;
 using WorkParamConfigToolWPF.Utils;
 using WorkParamConfigToolWPF.Views;
 using System.Windows;

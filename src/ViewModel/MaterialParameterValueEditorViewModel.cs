@@ -27,7 +27,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
             // The value must be non-empty and its short name must differ from every other value in
             // allValues; the edited model itself is excluded, so keeping its current name passes.
-            Property( "Value", _model.ShortName, setup => setup.Required( translationToken : "WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueIsRequired" ).Validate(
+            Property( "Value", _model.ShortName, setup => setup.Required( "WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueIsRequired", "", null ).Validate(
                                                          "WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeUnique",
                                                          x => ! allValues.Any( p => p.ShortName == x && p != _model ) ) );
 

@@ -15,7 +15,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
-using WorkParamConfigToolWPF.Utils.Helper;
+using static WorkParamConfigToolWPF.Utils.Helper;
 
 namespace WorkParamConfigToolWPF.ViewModel;
 

@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
 using WorkParamConfigToolWPF.Utils;
-using WorkParamConfigToolWPF.Utils.Helper;
+using static WorkParamConfigToolWPF.Utils.Helper;
 
 namespace WorkParamConfigToolWPF.ViewModel;
 

@@ -3,12 +3,10 @@ using DentalDB.Base.WorkParameters.Model;
 using DentalDB.Base.WorkParameters.DAO;
 using DentalDB.Base.WorkParameters.Model.Materials;
 using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
-using DentalGUIHelper.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
-using WorkParamConfigToolWPF.Utils.Imaging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -57,7 +55,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             _applicableWorkTypes = businessObjectService.GetApplicableWorkTypes<TModel>(allWorkTypes, material, parameter).ToList();
 
             TValue defaultValue = GetDefault(_material, _applicableWorkTypes, _parameter, _businessObjectService);
-            MaterialDefault = CreateMaterialDefaultViewModel(material.BitmapImage, ConfigBase.Translation[$"WorkParamConfigToolWPF.{nameof(MaterialWorkTypeParameters)}.MaterialDefault"], defaultValue, parameter);
+            MaterialDefault = CreateMaterialDefaultViewModel(material.BitmapImage, ConfigBase.Translation[$"WorkParamConfigToolWPF.MaterialWorkTypeParameters.MaterialDefault"], defaultValue, parameter);
             // Built from stored values, so a work type whose value equals the default gets no
             // editor and is treated as using the material default.
             _workTypeToViewModel = GetNonDefaultWorkTypes().Select(workType => Tuple.Create(workType, CreateChild(workType))).ToDictionary(x => x.Item1, x => x.Item2);
@@ -66,8 +64,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             AddRestorationSpecificDefaultsCommand = new RelayCommand(() => ShowAddRestorationSpecificDefaults(_applicableWorkTypes), true);
             ContextActions = new List<ContextActionDescriptor>
             {
-                new ContextActionDescriptor(ConfigBase.Translation[$"WorkParamConfigToolWPF.{nameof(MaterialWorkTypeParameters)}.ResetToParameterDefault"], new RelayCommand(() => ResetMaterialDefaultToParameterDefault(parameter), true)),
-                new ContextActionDescriptor(ConfigBase.Translation[$"WorkParamConfigToolWPF.{nameof(MaterialWorkTypeParameters)}.CopyShortNameAction"], new RelayCommand(() => Clipboard.SetText(_parameter.ShortName), true))
+                new ContextActionDescriptor(ConfigBase.Translation[$"WorkParamConfigToolWPF.MaterialWorkTypeParameters.ResetToParameterDefault"], new RelayCommand(() => ResetMaterialDefaultToParameterDefault(parameter), true)),
+                new ContextActionDescriptor(ConfigBase.Translation[$"WorkParamConfigToolWPF.MaterialWorkTypeParameters.CopyShortNameAction"], new RelayCommand(() => Clipboard.SetText(_parameter.ShortName), true))
             };
         }
 
@@ -202,7 +200,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             var deselectedWorkTypesWithData = selectedWorkTypes.Where(x => !x.Item2 && HasChild(x.Item1)).ToList();
             // When nothing is lost the dialog closes at once; if the user declines, nothing
             // changes and the dialog stays open.
-            if (deselectedWorkTypesWithData.Count == 0 || _userInteractionService.Confirm(string.Format(ConfigBase.Translation[$"WorkParamConfigToolWPF.{nameof(MaterialWorkTypeParameters)}.ConfirmRemoveDeselectedSpecificValues"], string.Join("\n", deselectedWorkTypesWithData.Select(r => r.Item1.WorkName)))))
+            if (deselectedWorkTypesWithData.Count == 0 || _userInteractionService.Confirm(string.Format(ConfigBase.Translation[$"WorkParamConfigToolWPF.MaterialWorkTypeParameters.ConfirmRemoveDeselectedSpecificValues"], string.Join("\n", deselectedWorkTypesWithData.Select(r => r.Item1.WorkName)))))
             {
                 AddAndRemoveWorkTypeSpecificEditors(selectedWorkTypes);
                 AddRestorationSpecificDefaultsViewModel = null;
@@ -273,7 +271,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         /// Lists every applicable work type, comma separated, in the order GetApplicableWorkTypes
         /// returned them.
         /// </summary>
-        public string InfoText => string.Format(ConfigBase.Translation[$"WorkParamConfigToolWPF.{nameof(MaterialWorkTypeParameters)}.ParameterInfo"], string.Join(", ", _applicableWorkTypes.Select(wt => wt.WorkName)));
+        public string InfoText => string.Format(ConfigBase.Translation[$"WorkParamConfigToolWPF.MaterialWorkTypeParameters.ParameterInfo"], string.Join(", ", _applicableWorkTypes.Select(wt => wt.WorkName)));
         #endregion Info
     }
 }

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using WorkParamConfigToolWPF.Utils.Imaging;
 
 namespace WorkParamConfigToolWPF.ViewModel
 {

@@ -6,7 +6,7 @@ using DentalConfig;
 using DentalDB.Base.WorkParameters.Model;
 using DentalDB.Base.WorkParameters.Model.Materials;
 using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
-using DentalGUIHelper;
+using GalaSoft.MvvmLight.Command;
 using WorkParamConfigToolWPF.Services;
 using WorkParamConfigToolWPF.Utils;
 

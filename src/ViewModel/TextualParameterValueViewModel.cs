@@ -12,7 +12,7 @@ namespace WorkParamConfigToolWPF.ViewModel
     {
         private ParamTextValue _value;
 
-        public TextualParameterValueViewModel(ParameterImage icon, string name, string value, IList<ParamTextValue> possibleValues, IEnumerable<System.Tuple<string, DentalGUIHelper.RelayCommand>> contextActions)
+        public TextualParameterValueViewModel(ParameterImage icon, string name, string value, IList<ParamTextValue> possibleValues, IEnumerable<System.Tuple<string, GalaSoft.MvvmLight.Command.RelayCommand>> contextActions)
         {
             Icon = icon;
             DisplayName = name;

@@ -4,9 +4,8 @@ using DentalDB.Base.WorkParameters.Model.Materials;
 using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using WorkParamConfigToolWPF.Data;
 using WorkParamConfigToolWPF.Services;
-using WorkParamConfigToolWPF.Utils.Helper;
+using static WorkParamConfigToolWPF.Utils.Helper;
 
 namespace WorkParamConfigToolWPF.ViewModel
 {

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Media;
-using WorkParamConfigToolWPF.Messages;
 using WorkParamConfigToolWPF.Utils;
 using WorkParamConfigToolWPF.ViewModel.ParameterHierarchicals;
 using WorkParamConfigToolWPF.ViewModel.TextualParameterEditor;
@@ -250,7 +249,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                    Helper.ValidateNumericParameterValue(defaultValue, minValue, maxValue) &&
                    Helper.ValidateNumericParameterMinValue(defaultValue, minValue, maxValue) &&
                    Helper.ValidateNumericParameterMaxValue(defaultValue, minValue, maxValue) &&
-                   minValue.ValidateNumericParameterStepSize(maxValue, stepSize) &&
+                   Helper.ValidateNumericParameterStepSize(minValue, maxValue, stepSize) &&
                    Helper.IsNumericParameterValueMatchStepSize(defaultValue, minValue, stepSize);
         }
 

@@ -1,5 +1,5 @@
 using DentalConfig;
-using DentalDB.Config;
+using static DentalDB.Config;
 using DentalDB.DataAccess.Model;
 using DentalDB.DataProvider;
 using DentalDB.GlobalDataObjectsFactory;

@@ -4,7 +4,6 @@ using DentalConfig;
 using DentalConfig.Manage;
 using WorkParamConfigToolWPF.Utils;
 using GalaSoft.MvvmLight.Messaging;
-using welnodor.DB;
 
 namespace WorkParamConfigToolWPF.Views
 {

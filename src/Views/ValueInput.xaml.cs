@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DentalConfig;
-using welnodor.Metadata;
 
 namespace WorkParamConfigToolWPF.Views
 {

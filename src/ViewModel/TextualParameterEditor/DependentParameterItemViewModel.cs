@@ -3,7 +3,6 @@ using DentalDB.DentalObjects.Model.Treatment.Parameters.Dependent;
 using GalaSoft.MvvmLight;
 using WorkParamConfigToolWPF.Services;
 using WorkParamConfigToolWPF.ViewModel.ParameterHierarchicals;
-using WorkParamConfigToolWPF.ViewModel.ParameterHierarchicals.TerminalValues;
 
 namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor
 {

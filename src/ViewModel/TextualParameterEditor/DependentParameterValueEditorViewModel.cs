@@ -69,7 +69,7 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor
             Property<string>("Value", _model.ShortName, setup =>
             {
                 setup
-                    .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueIsRequired")
+                    .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueIsRequired", "", null)
                     .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeNumeric",
                         x => ParameterKind == DependentParameterKind.CheckButton || IsNumber(x))
                     .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeUnique",
@@ -83,7 +83,7 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor
                 if (ParameterKind == DependentParameterKind.DropDownList)
                 {
                     validation
-                        .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterKeywordIsRequired")
+                        .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterKeywordIsRequired", "", null)
                         .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterKeywordShouldBeUnique",
                             x => !allValues.Any(p => p.DependentParameterValue.Keyword == x && _model != p.DependentParameterValue));
                 }
