@@ -32,7 +32,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             get { return _value; }
             // Matches by the numeric Value and stores the list instance. A value missing from the
             // list, or null, throws.
-            set { Set(() => Value, ref _value, PossibleValues.First(v => v.Value == value.Value)); }
+            set { Set(() => Value, ref _value, PossibleValues.First(v => v.Value == value.Value), true); }
         }
 
         public IList<DoubleEnumValue> PossibleValues { get; private set; }

@@ -3,6 +3,13 @@ using System.Windows.Media;
 namespace WorkParamConfigToolWPF.ViewModel;
 
 /// <summary>
+/// The image shown beside a parameter value: a work type's or the material default's.
+/// </summary>
+public abstract class ParameterImage
+{
+}
+
+/// <summary>
 /// Icon and tint shown for a work type next to its parameter value.
 /// </summary>
 public class WorkTypeImageViewModel : ParameterImage

@@ -9,7 +9,7 @@ using System.ComponentModel;
 using GalaSoft.MvvmLight;
 using DentalDB.Base.WorkParameters.DAO;
 using DentalDB.DentalObjects.Model.Treatment.Parameters;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;
 using DentalDB.DataAccess.Model;

@@ -31,7 +31,7 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
     private ObservableCollection<MaterialViewModel> _materialViewModels;
     private IList<MaterialFilterCategory> _filterCategories;
     private MaterialFilterDefinition _filter;
-    private string _materialFilter;
+    private string _materialFilter = "";
     private ICollectionView MaterialCollectionView;
     private int _selectedMaterialIndex;
     private MaterialFilterCategory _selectedCategory;
@@ -39,8 +39,10 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
     /// <summary>
     /// Initializes a new instance of the MaterialSidebarViewModel class.
     /// </summary>
-    public MaterialSidebarViewModel(MainViewModel mainViewModel, INavigator navigator, IMaterialActions materialActions,
+    public MaterialSidebarViewModel(INavigator navigator, IMaterialActions materialActions,
         Func<Material, MaterialTabsViewModel.MaterialTab, MainContentViewModel> materialTabsViewModelFactory, Func<AddMaterialViewModel> addMaterialViewModelFactory)
+        : base(item => navigator.TryNavigateTo(() => materialTabsViewModelFactory(item.Material, MaterialTabsViewModel.MaterialTab.Parameters)),
+               navigator.TryNavigateToEmptyPage)
     {
         _navigator = navigator;
         _materialActions = materialActions;
@@ -60,7 +62,7 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
         LoadMaterials();
 
-        ItemActionCommand = new RelayCommand<MaterialViewModel>(item => _navigator.TryNavigateTo(() => materialTabsViewModelFactory(item.Material, MaterialTabsViewModel.MaterialTab.Parameters)));
+        ItemActionCommand = new RelayCommand<MaterialViewModel>(item => _navigator.TryNavigateTo(() => materialTabsViewModelFactory(item.Material, MaterialTabsViewModel.MaterialTab.Parameters)), true);
     }
 
     public IList<MaterialFilterCategory> FilterCategories
@@ -112,6 +114,8 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
     }
 
     public RelayCommand AddMaterialCommand { get; private set; }
+
+    public RelayCommand<MaterialViewModel> ItemActionCommand { get; private set; }
 
     public RelayCommand<WorkParamConfigToolWPF.Utils.DragDropHelper.DropCommandParams> DropMaterialCommand { get; private set; }
 

@@ -150,8 +150,8 @@ public class MaterialTabsTitleContent
 {
     public MaterialTabsTitleContent(Action copyMaterial, Action deleteMaterial)
     {
-        CopyMaterial = new RelayCommand(copyMaterial);
-        DeleteMaterial = new RelayCommand(deleteMaterial);
+        CopyMaterial = new RelayCommand(copyMaterial, true);
+        DeleteMaterial = new RelayCommand(deleteMaterial, true);
     }
 
     public RelayCommand CopyMaterial { get; private set; }

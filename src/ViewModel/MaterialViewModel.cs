@@ -21,14 +21,14 @@ namespace WorkParamConfigToolWPF.ViewModel
             // The edit callbacks get this wrapper, so the caller can refresh this entry after the
             // edit.
             EditMaterialCommand = new RelayCommand(
-                () => materialActions.EditMaterial(material, () => onEdit(this)));
+                () => materialActions.EditMaterial(material, () => onEdit(this)), true);
             EditParametersCommand = new RelayCommand(
-                () => materialActions.EditMaterialWorkTypeParameters(material, () => onEdit(this)));
+                () => materialActions.EditMaterialWorkTypeParameters(material, () => onEdit(this)), true);
             CopyCommand = new RelayCommand(
-                () => materialActions.CopyMaterial(material));
+                () => materialActions.CopyMaterial(material), true);
             // Delete passes null as its second argument, so no callback is requested.
             DeleteCommand = new RelayCommand(
-                () => materialActions.DeleteMaterial(material, null));
+                () => materialActions.DeleteMaterial(material, null), true);
         }
 
         public ImageSource BitmapImage

@@ -6,7 +6,7 @@ using DentalDB.Base.WorkParameters.Model.Materials;
 using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
 using EnumerableExtensions;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
 using static WorkParamConfigToolWPF.Utils.Helper;

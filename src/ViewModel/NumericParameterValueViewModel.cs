@@ -44,7 +44,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             {
                 // Set returns false when nothing changed, which stops the Min, Max and Value
                 // setters from calling each other forever.
-                if (Set(() => Value, ref _value, value))
+                if (Set(() => Value, ref _value, value, true))
                 {
                     // Moving Value outside the range widens the range instead of rejecting it:
                     // Value 12 with Max 10 makes Max 12.
@@ -66,7 +66,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             get => _min;
             set
             {
-                if (Set(() => Min, ref _min, value))
+                if (Set(() => Min, ref _min, value, true))
                 {
                     // Raising Min past Value pulls Value up, which in turn may widen Max.
                     if (Min > Value)
@@ -82,7 +82,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             get => _max;
             set
             {
-                if (Set(() => Max, ref _max, value))
+                if (Set(() => Max, ref _max, value, true))
                 {
                     if (Max < Value)
                     {

@@ -30,7 +30,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             get { return _value; }
             // Always stores the list's own instance that has the same ShortName, so an equal but
             // separate object from the model still binds to a list item.
-            set { Set(() => Value, ref _value, PossibleValues.First(v => v.ShortName == value.ShortName)); }
+            set { Set(() => Value, ref _value, PossibleValues.First(v => v.ShortName == value.ShortName), true); }
         }
 
         public IList<ParamTextValue> PossibleValues { get; private set; }

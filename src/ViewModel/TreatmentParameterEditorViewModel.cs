@@ -1,7 +1,7 @@
 using DentalDB.Base.WorkParameters.DAO;
 using DentalDB.Base.WorkParameters.Model.Treatment;
 using DentalGUIHelper;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System.ComponentModel;
 using System.Linq;

@@ -5,7 +5,7 @@ using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
 using DentalDB.DentalObjects.Model.Treatment.Parameters.Dependent;
 using DentalGUIHelper;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
@@ -159,6 +159,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         {
             CommonParamTempValues.ShortName = CommonParamTempValues.ShortName.Trim();
             parameter.ShortName = CommonParamTempValues.ShortName;
+            parameter.Description = CommonParamTempValues.Description;
             parameter.HiddenFromUser = CommonParamTempValues.HiddenFromUser;
             parameter.AdvancedParameter = CommonParamTempValues.AdvancedParameter;
             parameter.ExcludeInMultiDieMode = CommonParamTempValues.ExcludeInMultiDieMode;

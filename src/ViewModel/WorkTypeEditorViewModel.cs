@@ -125,6 +125,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             {
                 _workName = value;
                 RaisePropertyChanged(() => WorkName);
+                IsChanged = true;
             }
         }
 
@@ -269,6 +270,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                         SelectedWorkType.ShortName = ShortName;
                     }
 
+                    SelectedWorkType.WorkName = WorkName;
                     SelectedWorkType.ConnectorPossible = ConnectorPossible;
                     SelectedWorkType.AutoConnector = AutoConnector;
                     SelectedWorkType.ConnectorCanConnectThrough = ConnectorCanConnectThrough;

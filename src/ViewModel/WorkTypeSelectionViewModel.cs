@@ -106,7 +106,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         public bool IsSelected
         {
             get { return _isSelected; }
-            set { Set(() => IsSelected, ref _isSelected, value);}
+            set { Set(() => IsSelected, ref _isSelected, value, true);}
         }
 
         public WorkType WorkType { get; private set; }

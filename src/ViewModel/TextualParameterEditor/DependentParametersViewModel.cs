@@ -18,6 +18,21 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor
     /// </summary>
     public class DependentParametersViewModel : ParameterHierarchyListNode
     {
+        public DependentParametersViewModel(DoubleEnumValue value, IUserInteractionService userInteractionService, IParameterDisplayManager parameterDisplayManager)
+            : this(GetItems(value, userInteractionService, parameterDisplayManager), value.AddDependentParameter, userInteractionService, parameterDisplayManager)
+        {
+        }
+
+        public DependentParametersViewModel(ParamTextValue value, IUserInteractionService userInteractionService, IParameterDisplayManager parameterDisplayManager)
+            : this(GetItems(value, value.Parameter.DependentParameterList, userInteractionService, parameterDisplayManager), value.AddDependentParameter, userInteractionService, parameterDisplayManager)
+        {
+        }
+
+        public DependentParametersViewModel(DependentParamTextValue value, IUserInteractionService userInteractionService, IParameterDisplayManager parameterDisplayManager)
+            : this(GetItems(value, value.ValueGroup.DependentTextualParameterList, userInteractionService, parameterDisplayManager), value.AddDependentParameter, userInteractionService, parameterDisplayManager)
+        {
+        }
+
         protected DependentParametersViewModel(IEnumerable<DependentParameterItemViewModel> items, Func<string, DependentTextualParameterValueGroup> addParameter, IUserInteractionService userInteractionService, IParameterDisplayManager parameterDisplayManager)
             : base(items)
         {
