@@ -11,6 +11,8 @@ namespace DentalConfig
     {
         private static ApplicationSettingsProviderBase _applicationSettings;
         private static readonly ConcurrentDictionary<Type, XmlSerializer> _serializers = new ConcurrentDictionary<Type, XmlSerializer>();
+        private static IconTable _icon;
+        private static ColorParams _colorParams;
 
         /// <summary>Never null: until a program installs its own settings, the DentalDB defaults stand.</summary>
         public static ApplicationSettingsProviderBase ApplicationSettings
@@ -20,6 +22,12 @@ namespace DentalConfig
         }
 
         public static TranslationTable Translation { get; } = new TranslationTable();
+
+        /// <summary>Created on first use, so that code which never asks for icons never loads WPF.</summary>
+        public static IconTable Icon => _icon ??= new IconTable();
+
+        /// <summary>Created on first use, so that code which never asks for colours never loads WPF.</summary>
+        public static ColorParams ColorParams => _colorParams ??= new ColorParams();
 
         public static bool Is64Bit => Environment.Is64BitProcess;
 

@@ -1,9 +1,12 @@
 // Stand-in for the DentalConfig library's ErrorReporting, written from this program's calls: it
 // keeps the metadata and session events of this run and writes each report, with them, to the
-// error log in the temporary folder.
+// error log in the temporary folder; unless the caller reports silently, a running WPF program
+// also shows the report in a message box.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using DentalConfig.Utils;
 
@@ -77,6 +80,24 @@ namespace DentalConfig
                 ErrorOccured = report.ToString();
             }
             File.AppendAllText(LogFile, report.ToString() + Environment.NewLine);
+            if (!silent && IsWpfLoaded())
+                ShowReport(report.ToString());
+        }
+
+        /// <summary>
+        /// Checked without naming a WPF type, so that code running without WPF (tests) never loads it.
+        /// </summary>
+        private static bool IsWpfLoaded()
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationFramework");
+        }
+
+        /// <summary>Kept apart (not inlined) because it names WPF types; shows only in a running application.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowReport(string report)
+        {
+            if (System.Windows.Application.Current != null)
+                SolverenMessageBox.Show(report, ErrorReportHeader);
         }
     }
 }
