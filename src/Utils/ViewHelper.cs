@@ -25,9 +25,9 @@ namespace WorkParamConfigToolWPF.Utils
         /// </summary>
         private ViewHelper()
         {
-            Messenger.Default.Register<NotificationMessage>(this, "show_message_box", (msg) => ExoMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Information.Title")));
-            Messenger.Default.Register<NotificationMessage>(this, "show_warning_message_box", (msg) => ExoMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Warning.Title")));
-            Messenger.Default.Register<NotificationMessage>(this, "show_error_message_box", (msg) => ExoMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Error.Title")));
+            Messenger.Default.Register<NotificationMessage>(this, "show_message_box", (msg) => SolverenMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Information.Title")));
+            Messenger.Default.Register<NotificationMessage>(this, "show_warning_message_box", (msg) => SolverenMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Warning.Title")));
+            Messenger.Default.Register<NotificationMessage>(this, "show_error_message_box", (msg) => SolverenMessageBox.Show(GetTranslation(msg.Notification), GetTranslation("Error.Title")));
             Messenger.Default.Register<NotificationMessage>(this, "open_explorer", (msg) => OpenInExplorer(msg.Notification));
         }
 
