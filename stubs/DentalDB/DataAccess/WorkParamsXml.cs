@@ -41,7 +41,8 @@
 //         </ValueGroup>
 //       </DependentParameter>
 //     </TextualParameter>
-//     Every parameter may have Hidden, Advanced, ExcludeInMultiDieMode="true". Kind: a
+//     Every parameter may have Hidden, Advanced, ExcludeInMultiDieMode="true". Without a Default an
+//     enumerative or textual parameter's default is its first value. Kind: a
 //     DependentParameterKind name, default PropertyInt.
 //   </Parameters>
 //   <WorkTypes>
@@ -469,7 +470,8 @@ namespace DentalDB.DataAccess.Model
                 }).ToList()
             };
             var defaultValue = Number(e, "Default");
-            parameter.DefaultValueObject = defaultValue.HasValue ? parameter.Values.FirstOrDefault(v => v.Value == defaultValue.Value) : null;
+            parameter.DefaultValueObject = (defaultValue.HasValue ? parameter.Values.FirstOrDefault(v => v.Value == defaultValue.Value) : null)
+                                           ?? parameter.Values.FirstOrDefault();
             foreach (var dependent in e.Elements(DependentParameterElement))
             {
                 parameter.DependentParameters.Add(ReadDependentParameter(dependent, null, null));
@@ -485,7 +487,8 @@ namespace DentalDB.DataAccess.Model
                 parameter.ParameterList.Add(new ParamTextValue { ShortName = Text(v, "ShortName"), Parameter = parameter, Metadata = ReadMetadata(v) });
             }
             var defaultName = Text(e, "Default");
-            parameter.DefaultValue = defaultName == null ? null : parameter.ParameterList.FirstOrDefault(v => v.ShortName == defaultName);
+            parameter.DefaultValue = (defaultName == null ? null : parameter.ParameterList.FirstOrDefault(v => v.ShortName == defaultName))
+                                     ?? parameter.ParameterList.FirstOrDefault();
             foreach (var dependent in e.Elements(DependentParameterElement))
             {
                 parameter.DependentParameterList.Add(ReadDependentParameter(dependent, parameter, null));
