@@ -30,10 +30,10 @@ namespace DentalDB.Base.WorkParameters.Model
             _keySuffix = keySuffix;
         }
 
-        public string Key => _owner.TranslationKey + _keySuffix;
+        internal string Key => _owner.TranslationKey + _keySuffix;
 
         /// <summary>The text for the key in the open configuration (WorkParamsInfo.Default); never null.</summary>
-        public string Text => TextLookup.Resolve(Key, _owner.ShortName);
+        internal string Text => TextLookup.Resolve(Key, _owner.ShortName);
 
         /// <summary>
         /// Gives the configuration a text for this key when it has none yet: the program's
@@ -53,11 +53,6 @@ namespace DentalDB.Base.WorkParameters.Model
                 text = _owner.ShortName ?? "";
             }
             info.SetText(Key, text);
-        }
-
-        public override string ToString()
-        {
-            return Text;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DentalDB.Base.WorkParameters.Model
 
     public class WorkTypeGroupDefinitionList
     {
-        public const string DefaultGroupIdDefault = "DentalDB.WorkTypeGroup.Other";
+        private const string DefaultGroupIdDefault = "DentalDB.WorkTypeGroup.Other";
 
         public List<WorkTypeGroupDefinition> WorkTypeGroupList { get; private set; } = new List<WorkTypeGroupDefinition>();
 

@@ -87,8 +87,8 @@ namespace DentalDB.Base.WorkParameters.Model.Treatment.Parameters
     [Serializable]
     public class NumericEnumWorkTypeParameter : AWorkTypeParameter<NumericParameterEnumerative, DoubleEnumValue, DoubleEnumValue>
     {
-        /// <summary>One of the parameter's values, or null.</summary>
-        public DoubleEnumValue SpecificValue { get; internal set; }
+        /// <summary>The entry's own value: one of the parameter's values, or null.</summary>
+        internal DoubleEnumValue SpecificValue { get; set; }
 
         public override DoubleEnumValue Value
         {
@@ -110,8 +110,8 @@ namespace DentalDB.Base.WorkParameters.Model.Treatment.Parameters
     [Serializable]
     public class TextualWorkTypeParameter : AWorkTypeParameter<TextualParameter, ParamTextValue, ParamTextValue>
     {
-        /// <summary>One of the parameter's values, or null.</summary>
-        public ParamTextValue SpecificValue { get; internal set; }
+        /// <summary>The entry's own value: one of the parameter's values, or null.</summary>
+        internal ParamTextValue SpecificValue { get; set; }
 
         public override ParamTextValue Value
         {
