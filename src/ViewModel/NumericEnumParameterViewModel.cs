@@ -1,7 +1,5 @@
 using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
-using DentalDB.DentalObjects.Model.Treatment.Parameters.Abstract;
 using DentalDB.DentalObjects.Model.Treatment.Parameters.Dependent;
-using DentalDB.DentalObjects.Model.Treatment.Parameters.Numeric;
 using GalaSoft.MvvmLight;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,8 +1,6 @@
 using DentalConfig;
 using static DentalDB.Config;
 using DentalDB.DataAccess.Model;
-using DentalDB.DataProvider;
-using DentalDB.GlobalDataObjectsFactory;
 using DentalGUIHelper;
 using welnodor.Maintenance;
 using GalaSoft.MvvmLight;

@@ -1,5 +1,6 @@
 using System.Windows;
 using WorkParamConfigToolWPF.Services;
+using WorkParamConfigToolWPF.ViewModel;
 
 namespace WorkParamConfigToolWPF.Views
 {

@@ -224,7 +224,14 @@ namespace DentalDB.Base.WorkParameters.DAO
 
         protected override IList<WorkType> ReadAll(XElement root) => WorkParamsXml.ReadWorkTypes(root);
 
-        protected override XElement ToElement(WorkType item) => WorkParamsXml.WriteWorkType(item);
+        protected override XElement ToElement(WorkType item)
+        {
+            if (item.OwnWorkName != null)
+            {
+                WorkParams.SetText("WorkType." + item.ShortName, item.OwnWorkName);
+            }
+            return WorkParamsXml.WriteWorkType(item);
+        }
 
         public bool IsTextualParameterValueInUseByWorkType(ParamTextValue value, ref IList<WorkType> workTypes)
         {
@@ -302,7 +309,14 @@ namespace DentalDB.Base.WorkParameters.DAO
 
         protected override IList<AParameter> ReadAll(XElement root) => WorkParamsXml.ReadParameters(root).Values.ToList();
 
-        protected override XElement ToElement(AParameter item) => WorkParamsXml.WriteParameter(item);
+        protected override XElement ToElement(AParameter item)
+        {
+            if (item.OwnDescription != null)
+            {
+                WorkParams.SetText("Parameter." + item.ShortName, item.OwnDescription);
+            }
+            return WorkParamsXml.WriteParameter(item);
+        }
 
         public IList<string> GetAllParameterNames()
         {

@@ -18,8 +18,19 @@ namespace DentalDB.Base.WorkParameters.Model.Treatment.Parameters
     {
         public string ShortName { get; set; }
 
-        /// <summary>The configuration's text for "Parameter.&lt;ShortName&gt;", else the ShortName; never null.</summary>
-        public string Description => TextLookup.Resolve("Parameter." + ShortName, ShortName);
+        private string _description;
+
+        /// <summary>
+        /// The configuration's text for "Parameter.&lt;ShortName&gt;", else the ShortName; never null.
+        /// A text set here becomes the configuration's text when the parameter is saved.
+        /// </summary>
+        public string Description
+        {
+            get { return _description ?? TextLookup.Resolve("Parameter." + ShortName, ShortName); }
+            set { _description = value; }
+        }
+
+        internal string OwnDescription => _description;
 
         public bool HiddenFromUser { get; set; }
 

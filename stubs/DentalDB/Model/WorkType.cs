@@ -33,8 +33,19 @@ namespace DentalDB.Base.WorkParameters.Model
 
         public string ShortName { get; set; }
 
-        /// <summary>The configuration's text for "WorkType.&lt;ShortName&gt;", else the ShortName; never null.</summary>
-        public string WorkName => TextLookup.Resolve("WorkType." + ShortName, ShortName);
+        private string _workName;
+
+        /// <summary>
+        /// The configuration's text for "WorkType.&lt;ShortName&gt;", else the ShortName; never null.
+        /// A name set here becomes the configuration's text when the work type is saved.
+        /// </summary>
+        public string WorkName
+        {
+            get { return _workName ?? TextLookup.Resolve("WorkType." + ShortName, ShortName); }
+            set { _workName = value; }
+        }
+
+        internal string OwnWorkName => _workName;
 
         public bool ConnectorPossible { get; set; }
 

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using DentalConfig;
 using DentalDB.Base.WorkParameters.Model;
 using DentalDB.DataAccess.Model;
@@ -35,6 +37,24 @@ namespace DentalDB.DentalObjects.Utils
             {
                 return OpResult.FromError<MaterialFilterDefinition>(e);
             }
+        }
+
+        /// <summary>
+        /// Replaces the categories of the configuration's MaterialFilter section (the always-shown
+        /// materials stay) and writes the file. A wrong pattern throws before anything changes.
+        /// </summary>
+        public static void SetMaterialFilterList(WorkParamsInfo workParams, IEnumerable<MaterialFilterItem> categories)
+        {
+            var elements = categories.Select(c => new XElement("Category",
+                new XAttribute("Description", c.Description ?? ""),
+                new XAttribute("Regexp", new Regex(c.Regexp ?? "").ToString()),
+                new XAttribute("IsDefault", c.IsDefault))).ToList();
+            workParams.Write(root =>
+            {
+                var section = WorkParamsXml.Section(root, WorkParamsXml.MaterialFilterSection);
+                section.Elements("Category").Remove();
+                section.AddFirst(elements);
+            });
         }
     }
 
@@ -169,7 +189,7 @@ namespace DentalDB.Model.Extensions
     /// <summary>A category of the material list: the materials whose ShortName matches Regexp.</summary>
     public class MaterialFilterItem
     {
-        internal MaterialFilterItem(string description, string regexp, bool isDefault)
+        public MaterialFilterItem(string description, string regexp, bool isDefault)
         {
             Description = description;
             Regexp = regexp;
