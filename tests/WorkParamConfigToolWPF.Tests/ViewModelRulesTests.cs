@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DentalDB.Base.WorkParameters.Model.Treatment.Parameters;
+using DentalDB.DataAccess.Model;
+using DentalDB.DentalObjects.Model.Treatment.Parameters;
+using DentalDB.DentalObjects.Model.Treatment.Parameters.Dependent;
+using GalaSoft.MvvmLight.Messaging;
+using WorkParamConfigToolWPF.Services;
+using WorkParamConfigToolWPF.Utils;
+using WorkParamConfigToolWPF.ViewModel;
+using WorkParamConfigToolWPF.ViewModel.TextualParameterEditor;
+using Xunit;
+
+namespace WorkParamConfigToolWPF.Tests
+{
+    [Collection("Configuration")]
+    public class ViewModelRulesTests
+    {
+        [Fact]
+        public void MaterialDefault_IsTheMostUsedValue_AndEachRestorationFallsBackToItsOwnValue()
+        {
+            TestConfiguration.Open();
+            var service = new BusinessObjectService();
+            var zirconia = Helper.DAOFactory.MaterialDAO.GetItem("ZR");
+            var cementGap = (NumericParameterRanged)Helper.DAOFactory.WorkParameterDAO.GetItem("CementGap");
+            var workTypes = Helper.DAOFactory.WorkTypeDAO.GetItems();
+            var applicable = service.GetApplicableWorkTypes(workTypes, zirconia, cementGap).ToList();
+
+            Assert.Equal(new[] { "Crown", "Inlay", "Veneer" }, applicable.Select(w => w.ShortName));
+            // Crown and Inlay hold 0.04 for zirconia, Veneer inherits the parameter default.
+            Assert.Equal(0.04, service.GetNumericMaterialParameterDefault(zirconia, applicable, cementGap).Value);
+            Assert.Equal(0.05, service.GetWorkDefinitionParameterValue(zirconia, applicable[2], cementGap).Value);
+            var lithium = Helper.DAOFactory.MaterialDAO.GetItem("EMAX");
+            Assert.Equal(0.05, service.GetWorkDefinitionParameterValue(lithium, workTypes.Single(w => w.ShortName == "Crown"), cementGap).Value);
+        }
+
+        [Fact]
+        public void ParameterDisplayManager_KeepsModesAcrossAReload_AndDropsRemovedParameters()
+        {
+            var path = TestConfiguration.Open();
+            var margin = (TextualParameter)Helper.DAOFactory.WorkParameterDAO.GetItem("Margin");
+            var manager = new ParameterDisplayManager();
+            manager.GetEntry(margin).Update(ParameterDisplayMode.ColoredText);
+            manager.GetEntry(new DependentTextualParameter { ShortName = "Gone" }).Update(ParameterDisplayMode.ColorSplitVertical);
+            manager.SaveChanges(Helper.DAOFactory.WorkParameterDAO.GetAllParameterNames());
+
+            Helper.ReloadDAOFactory(path);
+            var reloaded = new ParameterDisplayManager();
+            Assert.Equal(ParameterDisplayMode.ColoredText, reloaded.GetEntry(margin).DisplayMode);
+            Assert.Equal(ParameterDisplayMode.Default, reloaded.GetEntry(new DependentTextualParameter { ShortName = "Gone" }).DisplayMode);
+        }
+
+        [Fact]
+        public void MaterialListLayout_SavesCategoriesAndOrder_WhereTheSidebarReadsThem()
+        {
+            TestConfiguration.Open();
+            var layout = new MaterialListLayoutViewModel();
+            layout.Show();
+            Assert.Equal(new[] { "ZR", "EMAX" }, layout.Materials.Select(m => m.ShortName));
+
+            layout.AddCategoryCommand.Execute(null);
+            layout.Categories[0].Description = "Zirconia";
+            layout.Categories[0].Regexp = "^ZR";
+            layout.Categories[0].IsDefault = true;
+            layout.MoveMaterialUpCommand.Execute(layout.Materials[1]);
+            Assert.True(layout.AcceptChanges());
+
+            var filter = DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default);
+            Assert.True(filter.Success);
+            var category = Assert.Single(filter.Result.MaterialFilterList);
+            Assert.Equal(("Zirconia", "^ZR", true), (category.Description, category.Regexp, category.IsDefault));
+            Assert.Equal(new[] { "EMAX", "ZR" }, WorkParamsInfo.Default.GetMaterialSortOrder());
+        }
+
+        [Fact]
+        public void MaterialListLayout_RefusesAWrongPattern()
+        {
+            TestConfiguration.Open();
+            var layout = new MaterialListLayoutViewModel();
+            layout.Show();
+            layout.AddCategoryCommand.Execute(null);
+            layout.Categories[0].Regexp = "(";
+
+            Assert.False(layout.AcceptChanges());
+            Assert.Empty(DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default).Result.MaterialFilterList);
+        }
+
+        [Fact]
+        public void DependentParameters_AreAddedUnderAValue_AndDeletedWithTheirDisplayEntries()
+        {
+            TestConfiguration.Open();
+            var margin = (TextualParameter)Helper.DAOFactory.WorkParameterDAO.GetItem("Margin");
+            var chamfer = margin.ParameterList.Single(v => v.ShortName == "Chamfer");
+            var answers = new UserAnswers
+            {
+                OnDialog = vm =>
+                {
+                    ((EditorDialogViewModel)vm).Set("ParameterName", "Angle");
+                    return true;
+                }
+            };
+            var manager = new ParameterDisplayManager();
+            var dependents = new DependentParametersViewModel(chamfer, answers, manager);
+
+            dependents.NewParameterCommand.Execute(null);
+
+            var dependent = Assert.Single(margin.DependentParameterList);
+            Assert.Equal("Angle", dependent.ShortName);
+            Assert.Same(margin, dependent.ParentIndependent);
+            Assert.Equal("Chamfer", Assert.Single(dependent.DependentValues).ValueReference);
+            Assert.Single(new DependentParametersViewModel(chamfer, answers, manager).Items);
+            Assert.Empty(new DependentParametersViewModel(margin.ParameterList.Single(v => v.ShortName == "Shoulder"), answers, manager).Items);
+
+            dependents.DeleteParameterCommand.Execute(dependents.Items.Single());
+            Assert.Empty(margin.DependentParameterList.SelectMany(d => d.DependentValues));
+        }
+
+        [Fact]
+        public void DependentParameterName_MustBeGivenAndUnique()
+        {
+            var existing = new List<DependentTextualParameter> { new DependentTextualParameter { ShortName = "Angle" } };
+            var editor = new DependentParameterEditorViewModel(existing);
+            Assert.True(editor.HasErrors);
+
+            editor.Set("ParameterName", "Angle");
+            Assert.True(editor.HasErrors);
+
+            editor.Set("ParameterName", "Depth");
+            Assert.False(editor.HasErrors);
+        }
+
+        [Fact]
+        public void MaterialViewModelCommands_StillWorkAfterAGarbageCollection()
+        {
+            var actions = new RecordingMaterialActions();
+            var material = new DentalDB.Base.WorkParameters.Model.Materials.Material { ShortName = "ZR" };
+            var viewModel = new MaterialViewModel(material, actions, vm => { });
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            viewModel.CopyCommand.Execute(null);
+            viewModel.DeleteCommand.Execute(null);
+
+            Assert.Equal(new[] { "Copy ZR", "Delete ZR" }, actions.Calls);
+        }
+
+        private class RecordingMaterialActions : IMaterialActions
+        {
+            public List<string> Calls = new List<string>();
+            public void DeleteMaterial(DentalDB.Base.WorkParameters.Model.Materials.Material material, Action onConfirm = null) => Calls.Add("Delete " + material.ShortName);
+            public void CopyMaterial(DentalDB.Base.WorkParameters.Model.Materials.Material material) => Calls.Add("Copy " + material.ShortName);
+            public void EditMaterial(DentalDB.Base.WorkParameters.Model.Materials.Material material, Action onNavigationSuccessful = null) => Calls.Add("Edit " + material.ShortName);
+            public void EditMaterialWorkTypeParameters(DentalDB.Base.WorkParameters.Model.Materials.Material material, Action onNavigationSuccessful = null) => Calls.Add("Parameters " + material.ShortName);
+        }
+    }
+}
