@@ -62,7 +62,7 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
         LoadMaterials();
 
-        ItemActionCommand = new RelayCommand<MaterialViewModel>(item => _navigator.TryNavigateTo(() => materialTabsViewModelFactory(item.Material, MaterialTabsViewModel.MaterialTab.Parameters)), true);
+        ItemActionCommand = new RelayCommand<MaterialViewModel>(item => _navigator.TryNavigateTo(() => materialTabsViewModelFactory(item.Material, MaterialTabsViewModel.MaterialTab.Parameters)), item => item != null, true);
     }
 
     public IList<MaterialFilterCategory> FilterCategories
