@@ -1,5 +1,8 @@
 using System;
 
+// The product kind names this program's folder of user settings and saved state.
+[assembly: WorkParamConfigToolWPF.AssemblyDentalDBProductKind("WorkParamsConfigTool")]
+
 namespace WorkParamConfigToolWPF {
 	/// <summary>
 	/// Only one instance is allowed per assembly. LoadSettings reads the first one it finds.
