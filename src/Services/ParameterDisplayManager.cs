@@ -13,29 +13,37 @@ namespace WorkParamConfigToolWPF.Services
     /// <summary>
     /// Keeps the display mode of each textual and dependent textual parameter of the open
     /// configuration, in a file beside it (&lt;configuration file&gt;.display). Changes stay in
-    /// memory until SaveChanges writes them.
+    /// memory until SaveChanges writes them. A new parameter has no short name yet: its mode is
+    /// kept with the parameter object and filed under its name when it has one.
     /// </summary>
     public class ParameterDisplayManager : IParameterDisplayManager
     {
         private const string DependentPrefix = "dependent:";
 
         private Dictionary<string, ParameterDisplayMode> _modes = new Dictionary<string, ParameterDisplayMode>();
+        private readonly Dictionary<object, (Entry Entry, ParameterDisplayMode Mode)> _unnamed =
+            new Dictionary<object, (Entry, ParameterDisplayMode)>(ReferenceEqualityComparer.Instance);
         private string _loadedFile;
 
         public IParameterDisplayEntry GetEntry(TextualParameter parameter)
         {
-            return new Entry(this, parameter.ShortName);
+            return new Entry(this, parameter, () => parameter.ShortName);
         }
 
         public IParameterDisplayEntry GetEntry(DependentTextualParameter parameter)
         {
-            return new Entry(this, DependentPrefix + parameter.ShortName);
+            return new Entry(this, parameter, () => parameter.ShortName == null ? null : DependentPrefix + parameter.ShortName);
         }
 
         public void SaveChanges(IEnumerable<string> allParameterNames)
         {
             var names = new HashSet<string>(allParameterNames);
             var modes = Modes;
+            foreach (var unnamed in _unnamed.Where(u => u.Value.Entry.Key != null).ToList())
+            {
+                modes[unnamed.Value.Entry.Key] = unnamed.Value.Mode;
+                _unnamed.Remove(unnamed.Key);
+            }
             foreach (var key in modes.Keys.Where(k => !names.Contains(k.StartsWith(DependentPrefix) ? k.Substring(DependentPrefix.Length) : k)).ToList())
             {
                 modes.Remove(key);
@@ -70,25 +78,43 @@ namespace WorkParamConfigToolWPF.Services
         private class Entry : IParameterDisplayEntry
         {
             private readonly ParameterDisplayManager _manager;
-            private readonly string _key;
+            private readonly object _parameter;
+            private readonly Func<string> _key;
 
-            public Entry(ParameterDisplayManager manager, string key)
+            public Entry(ParameterDisplayManager manager, object parameter, Func<string> key)
             {
                 _manager = manager;
+                _parameter = parameter;
                 _key = key;
             }
 
-            public ParameterDisplayMode DisplayMode =>
-                _manager.Modes.TryGetValue(_key, out var mode) ? mode : ParameterDisplayMode.Default;
+            /// <summary>Null while the parameter has no short name.</summary>
+            public string Key => _key();
+
+            public ParameterDisplayMode DisplayMode
+            {
+                get
+                {
+                    if (Key == null)
+                        return _manager._unnamed.TryGetValue(_parameter, out var unnamed) ? unnamed.Mode : ParameterDisplayMode.Default;
+                    return _manager.Modes.TryGetValue(Key, out var mode) ? mode : ParameterDisplayMode.Default;
+                }
+            }
 
             public void Update(ParameterDisplayMode displayMode)
             {
-                _manager.Modes[_key] = displayMode;
+                if (Key == null)
+                    _manager._unnamed[_parameter] = (this, displayMode);
+                else
+                    _manager.Modes[Key] = displayMode;
             }
 
             public void Delete()
             {
-                _manager.Modes.Remove(_key);
+                if (Key == null)
+                    _manager._unnamed.Remove(_parameter);
+                else
+                    _manager.Modes.Remove(Key);
             }
         }
     }

@@ -43,11 +43,16 @@ namespace WorkParamConfigToolWPF.Tests
             var manager = new ParameterDisplayManager();
             manager.GetEntry(margin).Update(ParameterDisplayMode.ColoredText);
             manager.GetEntry(new DependentTextualParameter { ShortName = "Gone" }).Update(ParameterDisplayMode.ColorSplitVertical);
-            manager.SaveChanges(Helper.DAOFactory.WorkParameterDAO.GetAllParameterNames());
+            // A new parameter is named only when it is saved.
+            var added = new TextualParameter();
+            manager.GetEntry(added).Update(ParameterDisplayMode.ColoredTextPMMALabor);
+            added.ShortName = "Shade";
+            manager.SaveChanges(Helper.DAOFactory.WorkParameterDAO.GetAllParameterNames().Append("Shade"));
 
             Helper.ReloadDAOFactory(path);
             var reloaded = new ParameterDisplayManager();
             Assert.Equal(ParameterDisplayMode.ColoredText, reloaded.GetEntry(margin).DisplayMode);
+            Assert.Equal(ParameterDisplayMode.ColoredTextPMMALabor, reloaded.GetEntry(added).DisplayMode);
             Assert.Equal(ParameterDisplayMode.Default, reloaded.GetEntry(new DependentTextualParameter { ShortName = "Gone" }).DisplayMode);
         }
 
@@ -114,6 +119,38 @@ namespace WorkParamConfigToolWPF.Tests
 
             dependents.DeleteParameterCommand.Execute(dependents.Items.Single());
             Assert.Empty(margin.DependentParameterList.SelectMany(d => d.DependentValues));
+        }
+
+        [Fact]
+        public void NewWorkParameter_IsRefusedWithoutAFreeAlphanumericName()
+        {
+            TestConfiguration.Open();
+            var warnings = new List<string>();
+            Messenger.Default.Register<NotificationMessage>(warnings, Helper.SHOW_WARNING_MESSAGE_BOX_TOKEN, m => warnings.Add(m.Notification));
+            var editor = new AddWorkParameterViewModel(new Navigator(), new UserAnswers(), new BusinessObjectService(), new ParameterDisplayManager());
+
+            foreach (var name in new[] { "  ", "CementGap", "Cement Gap" })
+            {
+                editor.CommonParamTempValues.ShortName = name;
+                Assert.False(editor.AcceptChanges());
+            }
+
+            Messenger.Default.Unregister(warnings);
+            Assert.Equal(new[] { "WorkParamConfigToolWPF.ParameterNameCantBeEmpty", "WorkParamConfigToolWPF.ParameterExists",
+                                 "WorkParamConfigToolWPF.WorkParameterEditor.ParameterNameShouldBeAlfaNumeric" }, warnings);
+            Assert.Equal(3, Helper.DAOFactory.WorkParameterDAO.GetItems().Count);
+        }
+
+        [Fact]
+        public void RangedValues_MustLieInTheRangeAndOnAStep()
+        {
+            Assert.True(Helper.ValidateNumericParameterStepSize(0m, 1m, 0.25m));
+            Assert.False(Helper.ValidateNumericParameterStepSize(0m, 1m, 0.3m));
+            Assert.False(Helper.ValidateNumericParameterStepSize(0m, 1m, -0.25m));
+            Assert.True(Helper.IsNumericParameterValueMatchStepSize(2.5m, 1m, 0.5m));
+            Assert.False(Helper.IsNumericParameterValueMatchStepSize(2.3m, 1m, 0.5m));
+            Assert.False(Helper.ValidateNumericParameterValue(1.5m, 0m, 1m));
+            Assert.False(Helper.ValidateNumericParameterMinValue(0.5m, 2m, 1m));
         }
 
         [Fact]
