@@ -132,6 +132,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 _selectedInfoField = value;
 
                 RaisePropertyChanged(() => SelectedInfoField);
+                RaisePropertyChanged(() => CanChangeDisplayValues);
             }
         }
 

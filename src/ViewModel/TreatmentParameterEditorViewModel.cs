@@ -256,9 +256,10 @@ namespace WorkParamConfigToolWPF.ViewModel
                 // default.
                 if (value)
                 {
-                    // Writes the backing field to avoid the setter's write-back;
-                    // SelectedParameter.DefaultValue is not cleared here.
+                    // Writes the backing field to avoid the setter's write-back, and clears
+                    // SelectedParameter.DefaultValue, which is what gets saved.
                     _selectedDefaultForSingleJaw = null;
+                    SelectedParameter.DefaultValue = null;
                     AddSelectedToChangedParameters();
                 }
 
@@ -297,9 +298,9 @@ namespace WorkParamConfigToolWPF.ViewModel
             {
                 if (value)
                 {
-                    // Same as the single-jaw case: only the backing field is cleared, not
-                    // SelectedParameter.DefaultValueOnBothJaws.
+                    // Same as the single-jaw case, for SelectedParameter.DefaultValueOnBothJaws.
                     _selectedDefaultForBothJaws = null;
+                    SelectedParameter.DefaultValueOnBothJaws = null;
                     AddSelectedToChangedParameters();
                 }
 
