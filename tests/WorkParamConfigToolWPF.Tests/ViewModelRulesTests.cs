@@ -36,6 +36,37 @@ namespace WorkParamConfigToolWPF.Tests
         }
 
         [Fact]
+        public void RestorationValue_IsCommittedToItsWorkDefinition_AndRestoredOnDiscard()
+        {
+            var path = TestConfiguration.Open();
+            var service = new BusinessObjectService();
+            var zirconia = Helper.DAOFactory.MaterialDAO.GetItem("ZR");
+            var cementGap = (NumericParameterRanged)Helper.DAOFactory.WorkParameterDAO.GetItem("CementGap");
+            var workTypes = Helper.DAOFactory.WorkTypeDAO.GetItems();
+            var veneer = workTypes.Single(w => w.ShortName == "Veneer");
+            var editor = new NumericParameterValueViewModel(null, "Veneer", service.GetWorkDefinitionParameterValue(zirconia, veneer, cementGap), "mm");
+            var changes = new List<object>();
+            Messenger.Default.Register<PropertyChangedMessageBase>(changes, true, m => changes.Add(m.Sender));
+
+            editor.Value = 0.3m;
+            Messenger.Default.Unregister(changes);
+            // A value past the range widens it; the change reaches the screen that tracks edits.
+            Assert.Equal(0.3m, editor.Max);
+            Assert.Contains(editor, changes);
+
+            editor.CommitToModel(service.GetWorkDefinitionParameter(veneer, zirconia, cementGap));
+            service.SaveWorkTypes(workTypes);
+            Helper.ReloadDAOFactory(path);
+            var saved = Helper.DAOFactory.WorkTypeDAO.GetItem("Veneer");
+            Assert.Equal(0.3, service.GetWorkDefinitionParameterValue(zirconia, saved, cementGap).Value);
+            Assert.Equal(0.04, service.GetWorkDefinitionParameterValue(zirconia, Helper.DAOFactory.WorkTypeDAO.GetItem("Crown"), cementGap).Value);
+
+            editor.Value = 0.1m;
+            editor.RevertFromModel(service.GetWorkDefinitionParameter(saved, zirconia, cementGap));
+            Assert.Equal(0.3m, editor.Value);
+        }
+
+        [Fact]
         public void ParameterDisplayManager_KeepsModesAcrossAReload_AndDropsRemovedParameters()
         {
             var path = TestConfiguration.Open();
