@@ -36,6 +36,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         public void Show()
         {
             IsChanged = false;
+            _changedInfoFields?.Clear();
             CustomInfoFields = new BindingList<JobCustomInfoField>(Helper.DAOFactory.JobCustomInfoFieldDAO.GetItems());
             SelectedInfoField = null;
             Messenger.Default.Send(new Hint {Text = "WorkParamConfigToolWPF.CustomInfoFields.HintText"});
@@ -239,6 +240,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         {
             if (_userInteractionService.ConfirmDangerousOperation())
             {
+                _changedInfoFields?.Remove(SelectedInfoField);
                 CustomInfoFields.Remove(SelectedInfoField);
                 IsChanged = true;
             }

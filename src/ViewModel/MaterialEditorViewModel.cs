@@ -500,7 +500,8 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         private void OnPropertyChange(PropertyChangedMessage<bool> msg)
         {
-            if (msg.Sender is WorkTypeSelectorItemViewModel)
+            // Only this editor's own restorations count: other selections broadcast the same message.
+            if (msg.Sender is WorkTypeSelectorItemViewModel item && WorkTypeSelectionViewModel.WorkTypeGroups.Any(g => g.AvailableRestorations.Contains(item)))
             {
                 IsChanged = true;
                 RaisePropertyChanged(() => AvailableWorkTypesHeader);

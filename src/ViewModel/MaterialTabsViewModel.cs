@@ -131,8 +131,7 @@ public class MaterialTabsViewModel : MainContentViewModel
 
     protected override bool CommitChanges()
     {
-        CurrentViewModel.AcceptChanges();
-        return true;
+        return CurrentViewModel.AcceptChanges();
     }
 
     protected override void RevertChanges()

@@ -21,14 +21,14 @@ namespace WorkParamConfigToolWPF.ViewModel
             // The edit callbacks get this wrapper, so the caller can refresh this entry after the
             // edit.
             EditMaterialCommand = new RelayCommand(
-                () => materialActions.EditMaterial(material, () => onEdit(this)), true);
+                () => materialActions.EditMaterial(Material, () => onEdit(this)), true);
             EditParametersCommand = new RelayCommand(
-                () => materialActions.EditMaterialWorkTypeParameters(material, () => onEdit(this)), true);
+                () => materialActions.EditMaterialWorkTypeParameters(Material, () => onEdit(this)), true);
             CopyCommand = new RelayCommand(
-                () => materialActions.CopyMaterial(material), true);
+                () => materialActions.CopyMaterial(Material), true);
             // Delete passes null as its second argument, so no callback is requested.
             DeleteCommand = new RelayCommand(
-                () => materialActions.DeleteMaterial(material, null), true);
+                () => materialActions.DeleteMaterial(Material, null), true);
         }
 
         public ImageSource BitmapImage
@@ -55,8 +55,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         internal void Refresh()
         {
-            // Reloads by short name and replaces the wrapped instance; the commands still hold the
-            // material captured in the constructor.
+            // Reloads by short name and replaces the wrapped instance, which the commands use.
             Material = Helper.DAOFactory.MaterialDAO.GetItem(Material.ShortName);
             // ShortName is not raised, since the reload is keyed on it and it does not change.
             RaisePropertyChanged(() => BitmapImage);

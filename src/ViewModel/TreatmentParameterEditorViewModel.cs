@@ -39,6 +39,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             // Clearing the selection first also clears the value list and the defaults through the
             // SelectedParameter setter, before the list is reloaded from the database.
             SelectedParameter = null;
+            _changedParameters?.Clear();
             InitParameterList();
             // Reloading discards unsaved edits, so the view starts unchanged.
             IsChanged = false;
@@ -58,6 +59,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
             // The parameter only leaves the in-memory list; CommitChanges later finds it missing
             // by ShortName and deletes it from the database.
+            _changedParameters?.Remove(SelectedParameter);
             ParameterList.Remove(SelectedParameter);
             SelectedParameter = null;
             IsChanged = true;

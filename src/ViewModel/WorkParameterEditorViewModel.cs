@@ -680,7 +680,9 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         private void OnPropertyChange(PropertyChangedMessageBase msg)
         {
-            if (msg.Sender is WorkTypeSelectorItemViewModel && msg.PropertyName == "IsSelected")
+            // Only this editor's own restorations count: other selections broadcast the same message.
+            if (msg.Sender is WorkTypeSelectorItemViewModel item && msg.PropertyName == "IsSelected"
+                && WorkTypeSelection.WorkTypeGroups.Any(g => g.AvailableRestorations.Contains(item)))
             {
                 IsChanged = true;
             }

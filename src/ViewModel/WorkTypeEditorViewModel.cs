@@ -269,6 +269,12 @@ namespace WorkParamConfigToolWPF.ViewModel
                         //gui -> memory
                         SelectedWorkType.ShortName = ShortName;
                     }
+                    else
+                    {
+                        // The sidebar's copy dates from the configuration's load: the work type is
+                        // fetched again, so its materials and parameters as saved since stay.
+                        SelectedWorkType = Helper.DAOFactory.WorkTypeDAO.GetItem(SelectedWorkType.ShortName);
+                    }
 
                     SelectedWorkType.WorkName = WorkName;
                     SelectedWorkType.ConnectorPossible = ConnectorPossible;

@@ -33,11 +33,13 @@ namespace WorkParamConfigToolWPF.Views
 
 		public WorkParamsConfigToolMain()
 		{
+			// Before InitializeComponent, whose OnInitialized loads the configuration and may report
+			// an error through the message boxes this registers.
+			ViewHelper.Initialize();
 			InitializeComponent();
 			// Caps the height at the primary screen's working area.
 			MaxHeight = SystemParameters.MaximizedPrimaryScreenHeight;
 			KeywordWindowPosition = "WorkParamsConfigToolMain";
-			ViewHelper.Initialize();
 			// Without a saved window position, the first start either maximizes or falls back to
 			// an explicit size set after the first render.
 			if (!File.Exists(WindowPositionFile))
