@@ -8,6 +8,7 @@ using Xunit;
 
 namespace WorkParamConfigToolWPF.Tests
 {
+    [Collection("Configuration")]
     public class ParameterScreensViewModelTests
     {
         [Fact]

@@ -173,6 +173,21 @@ namespace WorkParamConfigToolWPF.Tests
         }
 
         [Fact]
+        public void ParameterEditor_IsChangedByTickingItsOwnRestorations_NotAnotherSelection()
+        {
+            TestConfiguration.Open();
+            var service = new BusinessObjectService();
+            var editor = new AddWorkParameterViewModel(new Navigator(), new UserAnswers(), service, new ParameterDisplayManager());
+            var other = new WorkTypeSelectionViewModel(Helper.DAOFactory.WorkTypeDAO.GetItems(), wt => false, service);
+
+            other.WorkTypeGroups[0].AvailableRestorations[0].IsSelected = true;
+            Assert.False(editor.IsChanged);
+
+            editor.WorkTypeSelection.WorkTypeGroups[0].AvailableRestorations[0].IsSelected = true;
+            Assert.True(editor.IsChanged);
+        }
+
+        [Fact]
         public void RangedValues_MustLieInTheRangeAndOnAStep()
         {
             Assert.True(Helper.ValidateNumericParameterStepSize(0m, 1m, 0.25m));
