@@ -241,7 +241,8 @@ namespace WorkParamConfigToolWPF.Utils
             }
         }
 
-        private static List<Material> SortedMaterials()
+        /// <summary>The materials in the order the material list shows them.</summary>
+        internal static List<Material> SortedMaterials()
         {
             return SortBy(Helper.DAOFactory.MaterialDAO.GetItems(), WorkParamsInfo.Default.GetMaterialSortOrder(), m => m.ShortName);
         }

@@ -85,11 +85,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             }
 
             // Materials missing from the stored order follow the ordered ones, by short name.
-            var order = WorkParamsInfo.Default.GetMaterialSortOrder() ?? new System.Collections.Generic.List<string>();
             Materials.Clear();
-            foreach (var material in Helper.DAOFactory.MaterialDAO.GetItems()
-                         .OrderBy(m => order.Contains(m.ShortName) ? order.IndexOf(m.ShortName) : int.MaxValue)
-                         .ThenBy(m => m.ShortName))
+            foreach (var material in ExportUtil.SortedMaterials())
             {
                 Materials.Add(material);
             }
