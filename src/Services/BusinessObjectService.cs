@@ -123,7 +123,7 @@ namespace WorkParamConfigToolWPF.Services
         }
 
         /// <summary>
-        /// Save a work type and send a NewWorkTypeEvent if the worktype is new
+        /// Save a work type and send a NewWorkTypeEvent if the worktype is new, else a WorkTypeChangedEvent
         /// </summary>
         ///
         /// <param name="workType">The work type to be saved</param>
@@ -140,6 +140,10 @@ namespace WorkParamConfigToolWPF.Services
             if (isNew)
             {
                 Messenger.Default.Send(new NewWorkTypeEvent(workType));
+            }
+            else
+            {
+                Messenger.Default.Send(new WorkTypeChangedEvent(workType));
             }
         }
 

@@ -14,4 +14,17 @@ namespace WorkParamConfigToolWPF.Services
 
         public WorkType WorkType { get; private set; }
     }
+
+    /// <summary>
+    /// Message carrying a saved work type that already existed.
+    /// </summary>
+    internal class WorkTypeChangedEvent
+    {
+        public WorkTypeChangedEvent(WorkType theChangedWorkType)
+        {
+            WorkType = theChangedWorkType;
+        }
+
+        public WorkType WorkType { get; private set; }
+    }
 }

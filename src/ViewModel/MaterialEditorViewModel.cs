@@ -595,8 +595,8 @@ namespace WorkParamConfigToolWPF.ViewModel
                 {
                     MaterialParameter = param,
                     MaterialProperty = param.MaterialProperty,
-                    Values = new BindingList<TextualMaterialParameterValue>(param.Values),
-                    Categories = new BindingList<Category>(param.CategoryList),
+                    Values = new BindingList<TextualMaterialParameterValue>(param.Values.ToList()),
+                    Categories = new BindingList<Category>(param.CategoryList.ToList()),
                     DefaultValue = param.DefaultValue
                 });
 

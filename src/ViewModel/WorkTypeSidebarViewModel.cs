@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
 using DentalDB.Base.WorkParameters.Model;
+using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
 using WorkParamConfigToolWPF.Utils;
 
@@ -21,6 +22,30 @@ namespace WorkParamConfigToolWPF.ViewModel
         public WorkTypeSidebarViewModel(INavigator navigator)
             : base(navigator.TryNavigateToEdit<WorkTypeEditorViewModel, WorkType>, navigator.TryNavigateToEmptyPage)
         {
+            Messenger.Default.Register<WorkTypeChangedEvent>(this, OnWorkTypeChanged);
+        }
+
+        /// <summary>
+        /// The editor saves a fresh copy of the work type: its name and flags are written into the
+        /// list's copy, which stays in the list and selected, so the list and the restoration opened
+        /// again show what was saved.
+        /// </summary>
+        private void OnWorkTypeChanged(WorkTypeChangedEvent ev)
+        {
+            var listed = WorkTypes?.FirstOrDefault(wt => wt.ShortName == ev.WorkType.ShortName);
+            if (listed == null || listed == ev.WorkType)
+            {
+                return;
+            }
+            listed.WorkName = ev.WorkType.WorkName;
+            listed.ConnectorPossible = ev.WorkType.ConnectorPossible;
+            listed.AutoConnector = ev.WorkType.AutoConnector;
+            listed.ConnectorCanConnectThrough = ev.WorkType.ConnectorCanConnectThrough;
+            listed.SeparateGingivaScanPossible = ev.WorkType.SeparateGingivaScanPossible;
+            listed.ExcludeInMultiDieMode = ev.WorkType.ExcludeInMultiDieMode;
+            listed.RequiresAdvancedModule = ev.WorkType.RequiresAdvancedModule;
+            // The items show no change by themselves: refreshing the view shows the new name.
+            _workTypesCollectionView?.Refresh();
         }
 
         public void LoadWorkTypes()

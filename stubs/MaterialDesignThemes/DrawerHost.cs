@@ -1,7 +1,10 @@
 // Stand-in for the MaterialDesignThemes library's DrawerHost, written from this program's calls: a
 // content control with a left drawer that slides over its content. Its default look is in
 // Themes/Generic.xaml: the content, and while the drawer is open a translucent overlay (a click on
-// it closes the drawer) and the drawer content docked on the left.
+// it closes the drawer) and the drawer content docked on the left. The drawer content is a logical
+// child of the host, so it inherits the DataContext and a walk of the logical tree reaches it while
+// the drawer is closed.
+using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -26,7 +29,7 @@ namespace MaterialDesignThemes.Wpf
             new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static readonly DependencyProperty LeftDrawerContentProperty = DependencyProperty.Register(
-            nameof(LeftDrawerContent), typeof(object), typeof(DrawerHost), new PropertyMetadata(null));
+            nameof(LeftDrawerContent), typeof(object), typeof(DrawerHost), new PropertyMetadata(null, OnLeftDrawerContentChanged));
 
         private UIElement _overlay;
 
@@ -51,6 +54,27 @@ namespace MaterialDesignThemes.Wpf
         {
             get { return GetValue(LeftDrawerContentProperty); }
             set { SetValue(LeftDrawerContentProperty, value); }
+        }
+
+        protected override IEnumerator LogicalChildren
+        {
+            get
+            {
+                var children = new ArrayList();
+                var contentChildren = base.LogicalChildren;
+                while (contentChildren != null && contentChildren.MoveNext())
+                    children.Add(contentChildren.Current);
+                if (LeftDrawerContent != null)
+                    children.Add(LeftDrawerContent);
+                return children.GetEnumerator();
+            }
+        }
+
+        private static void OnLeftDrawerContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var host = (DrawerHost)d;
+            host.RemoveLogicalChild(e.OldValue);
+            host.AddLogicalChild(e.NewValue);
         }
 
         public override void OnApplyTemplate()

@@ -214,6 +214,23 @@ namespace WorkParamConfigToolWPF.Tests
         }
 
         [Fact]
+        public void MaterialEditor_ListsCopiesOfThePropertyValues_SoADiscardLeavesTheMaterial()
+        {
+            TestConfiguration.Open();
+            var property = new DentalDB.Base.WorkParameters.Model.Materials.MaterialProperty { ShortName = "Shade" };
+            var material = Helper.DAOFactory.MaterialDAO.GetItem("ZR");
+            material.MaterialParameters.Add(new DentalDB.Base.WorkParameters.Model.Materials.MaterialParameter { MaterialProperty = property });
+            var editor = new EditMaterialViewModel(material, new Navigator(), null, new BusinessObjectService(), new UserAnswers());
+
+            editor.SelectedEnabledMaterialProperty = property;
+            editor.ParameterValues.Add(new DentalDB.Base.WorkParameters.Model.Materials.TextualMaterialParameterValue { ShortName = "A1" });
+            editor.Categories.Add(new DentalDB.Base.WorkParameters.Model.Materials.Category());
+
+            Assert.Empty(material.MaterialParameters[0].Values);
+            Assert.Empty(material.MaterialParameters[0].CategoryList);
+        }
+
+        [Fact]
         public void MaterialViewModelCommands_StillWorkAfterAGarbageCollection()
         {
             var actions = new RecordingMaterialActions();
