@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -103,6 +104,34 @@ namespace WorkParamConfigToolWPF.Tests
             Reopen(first);
             Assert.NotNull(Helper.DAOFactory.MaterialDAO.GetItem("EMAX"));
             Assert.Equal(first, Helper.GetWorkParamsDBPath());
+        }
+
+        [Fact]
+        public void RenamedValues_StayChosenByTheirRestorationsAndMaterials()
+        {
+            var path = TestConfiguration.Open(TestConfiguration.Sample
+                .Replace("<EnumValue Parameter=\"Layers\"/><TextValue Parameter=\"Margin\"/>", "<EnumValue Parameter=\"Layers\"/><TextValue Parameter=\"Margin\" Value=\"Shoulder\"/>")
+                .Replace("<WorkDefinition Material=\"EMAX\"/>", "<WorkDefinition Material=\"EMAX\"><EnumValue Parameter=\"Layers\" Value=\"1\"/></WorkDefinition>"));
+            var service = new BusinessObjectService();
+            var margin = (TextualParameter)Helper.DAOFactory.WorkParameterDAO.GetItem("Margin");
+            var shoulder = margin.ParameterList.Single(v => v.ShortName == "Shoulder");
+            var layers = (NumericParameterEnumerative)Helper.DAOFactory.WorkParameterDAO.GetItem("Layers");
+
+            shoulder.ShortName = "Shoulder2";
+            service.SaveParameter(margin);
+            // The editor stays on the saved parameter: a second rename follows the first.
+            shoulder.ShortName = "Shoulder3";
+            service.SaveParameter(margin);
+            layers.Values.Single(v => v.Value == 1).Value = 5;
+            service.SaveParameter(layers);
+
+            Reopen(path);
+            var crown = Helper.DAOFactory.WorkTypeDAO.GetItem("Crown");
+            Assert.Equal("Shoulder3", crown.TextualWorkTypeParameters.Single().Value.ShortName);
+            Assert.Equal(5, crown.GetWorkDefinition("EMAX").FindNumericEnumParameter(layers).Value.Value);
+            IList<WorkType> users = null;
+            var renamed = ((TextualParameter)Helper.DAOFactory.WorkParameterDAO.GetItem("Margin")).ParameterList.Single(v => v.ShortName == "Shoulder3");
+            Assert.True(Helper.DAOFactory.WorkTypeDAO.IsTextualParameterValueInUseByWorkType(renamed, ref users));
         }
 
         [Fact]

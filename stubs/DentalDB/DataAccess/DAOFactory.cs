@@ -161,13 +161,14 @@ namespace DentalDB.Base.WorkParameters.DAO
                 }
                 var element = ToElement(item);
                 element.SetAttributeValue(_keyAttribute, KeyOf(item));
-                return element;
+                return (item, element);
             }).ToList();
             WorkParams.Write(root =>
             {
                 var section = WorkParamsXml.Section(root, _section);
-                foreach (var element in elements)
+                foreach (var (item, element) in elements)
                 {
+                    OnSaving(root, item);
                     var key = (string)element.Attribute(_keyAttribute);
                     var existing = section.Elements().Where(e => (string)e.Attribute(_keyAttribute) == key).ToList();
                     if (existing.Count == 0)
@@ -181,6 +182,11 @@ namespace DentalDB.Base.WorkParameters.DAO
                     }
                 }
             });
+        }
+
+        /// <summary>Called in the write of each saved item, before its element replaces the stored one.</summary>
+        protected virtual void OnSaving(XElement root, T item)
+        {
         }
 
         public void DeleteItem(T item)
@@ -317,6 +323,8 @@ namespace DentalDB.Base.WorkParameters.DAO
             }
             return WorkParamsXml.WriteParameter(item);
         }
+
+        protected override void OnSaving(XElement root, AParameter item) => WorkParamsXml.FollowRenamedValues(root, item);
 
         public IList<string> GetAllParameterNames()
         {

@@ -75,7 +75,9 @@
 // parameters) may also carry Module="<licence module>" and Background="<brush>" (BrushText format:
 // "#AARRGGBB", or "Linear x1,y1 x2,y2 #AARRGGBB@offset ..."). Numbers use a decimal point. Items are
 // identified by ShortName (images by Name); a reference to a missing parameter or material is
-// dropped when the file is read.
+// dropped when the file is read. A value that is chosen by work types and work definitions (the
+// Value of TextValue and EnumValue) is one record: when it is renamed and its parameter saved, the
+// choices are written under its new name, and the choices of a deleted value are dropped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -465,6 +467,7 @@ namespace DentalDB.DataAccess.Model
                 Values = e.Elements("Value").Select(v => new DoubleEnumValue
                 {
                     Value = Number(v, "Value") ?? 0,
+                    StoredValue = Number(v, "Value") ?? 0,
                     Keyword = Text(v, "Keyword"),
                     Metadata = ReadMetadata(v)
                 }).ToList()
@@ -484,7 +487,7 @@ namespace DentalDB.DataAccess.Model
             var parameter = new TextualParameter { UseLastSelectedValueAsDefaultInProject = Bool(e, "UseLastSelectedValueAsDefaultInProject") };
             foreach (var v in e.Elements("Value"))
             {
-                parameter.ParameterList.Add(new ParamTextValue { ShortName = Text(v, "ShortName"), Parameter = parameter, Metadata = ReadMetadata(v) });
+                parameter.ParameterList.Add(new ParamTextValue { ShortName = Text(v, "ShortName"), StoredShortName = Text(v, "ShortName"), Parameter = parameter, Metadata = ReadMetadata(v) });
             }
             var defaultName = Text(e, "Default");
             parameter.DefaultValue = (defaultName == null ? null : parameter.ParameterList.FirstOrDefault(v => v.ShortName == defaultName))
@@ -746,6 +749,52 @@ namespace DentalDB.DataAccess.Model
                     };
                 default:
                     return null;
+            }
+        }
+
+        /// <summary>
+        /// A value is one record that work types and work definitions choose: when its parameter is
+        /// saved, each choice of the parameter's values follows its value, by the name the value was
+        /// read under, to the value's current name, and the choice of a value that is no longer in the
+        /// parameter is dropped. The values then count as stored under their current names.
+        /// </summary>
+        public static void FollowRenamedValues(XElement root, AParameter parameter)
+        {
+            string element;
+            Func<XElement, string> storedChoice;
+            var currentByStored = new Dictionary<string, string>();
+            switch (parameter)
+            {
+                case NumericParameterEnumerative enumerative:
+                    element = EnumValueElement;
+                    storedChoice = e => Number(e, "Value") is double number ? XmlConvert.ToString(number) : null;
+                    foreach (var value in enumerative.Values.Where(v => v != null))
+                    {
+                        currentByStored.TryAdd(XmlConvert.ToString(value.StoredValue ?? value.Value), XmlConvert.ToString(value.Value));
+                        value.StoredValue = value.Value;
+                    }
+                    break;
+                case TextualParameter textual:
+                    element = TextValueElement;
+                    storedChoice = e => Text(e, "Value");
+                    foreach (var value in textual.ParameterList.Where(v => v?.ShortName != null))
+                    {
+                        currentByStored.TryAdd(value.StoredShortName ?? value.ShortName, value.ShortName);
+                        value.StoredShortName = value.ShortName;
+                    }
+                    break;
+                default:
+                    return;
+            }
+            var choices = Items(root, WorkTypesSection).SelectMany(w => w.Elements(element).Concat(w.Elements("WorkDefinition").Elements(element)));
+            foreach (var choice in choices.Where(c => Text(c, "Parameter") == parameter.ShortName).ToList())
+            {
+                var stored = storedChoice(choice);
+                if (stored != null)
+                {
+                    currentByStored.TryGetValue(stored, out var current);
+                    choice.SetAttributeValue("Value", current);
+                }
             }
         }
 

@@ -115,6 +115,9 @@ namespace DentalDB.Base.WorkParameters.Model.Treatment.Parameters
     {
         public double Value { get; set; }
 
+        /// <summary>The number this value is stored under in the configuration file; null for a value not read from it.</summary>
+        internal double? StoredValue { get; set; }
+
         public string Keyword { get; set; }
 
         public NumericParameterEnumerative Param { get; set; }
@@ -158,6 +161,9 @@ namespace DentalDB.Base.WorkParameters.Model.Treatment.Parameters
     public class ParamTextValue
     {
         public string ShortName { get; set; }
+
+        /// <summary>The ShortName this value is stored under in the configuration file; null for a value not read from it.</summary>
+        internal string StoredShortName { get; set; }
 
         public TextualParameter Parameter { get; set; }
 
