@@ -226,7 +226,7 @@ namespace DentalDB.Base.WorkParameters.Model.Materials
         }
     }
 
-    /// <summary>The built-in material images: the picture files in ConfigDir\MaterialImages.</summary>
+    /// <summary>The built-in material images: the picture files in the icon folder AppDir\icons\material.</summary>
     public static class GenericMaterialImages
     {
         /// <summary>One image per picture file, Name "Generic.&lt;file name&gt;", Text the file name without extension.</summary>

@@ -59,7 +59,7 @@ namespace DentalDB.Base.WorkParameters.Model
 
         public bool RequiresAdvancedModule { get; set; }
 
-        /// <summary>The picture ConfigDir\WorkTypeImages\&lt;ShortName&gt;.png, or null when there is none.</summary>
+        /// <summary>The picture AppDir\icons\worktype\&lt;ShortName&gt; (.png, .jpg, ...), or null when there is none.</summary>
         public ImageSource Image
         {
             get
