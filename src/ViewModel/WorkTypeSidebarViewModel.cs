@@ -33,7 +33,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         private void OnWorkTypeChanged(WorkTypeChangedEvent ev)
         {
             var listed = WorkTypes?.FirstOrDefault(wt => wt.ShortName == ev.WorkType.ShortName);
-            if (listed == null || listed == ev.WorkType)
+            if (listed == null)
             {
                 return;
             }
