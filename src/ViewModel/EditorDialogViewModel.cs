@@ -67,7 +67,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             {
                 _requiredValidator = new PropertyValidator<T>(
                     ViewHelper.GetTranslation(message),
-                    x => nullValues == null || Array.TrueForAll(nullValues, nullValue => !Equals(x, nullValue)),
+                    // With no null values listed, the type's default and the empty text count as empty.
+                    x => nullValues == null || nullValues.Length == 0 ? !Equals(x, default(T)) && !Equals(x, string.Empty) : Array.TrueForAll(nullValues, nullValue => !Equals(x, nullValue)),
                     false);
                 return this;
             }

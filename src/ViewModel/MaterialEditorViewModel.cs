@@ -523,8 +523,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             if (materialProperty != null)
                 materialProperty.ParameterDisplayMode = message.Subject.ParameterDisplayMode;
 
-            // Availability is rebuilt from the DAO, which also reselects the first enabled
-            // property.
+            // Availability is rebuilt from the DAO, keeping what is enabled on screen, and the first
+            // enabled property is selected again.
             SetupMaterialPropertyAvailability();
         }
 
@@ -552,7 +552,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             var disabledMPList = new List<MaterialProperty>();
             foreach (var mp in _materialPropertiesList)
             {
-                if (Material != null && Material.SettedProperties.Contains(mp))
+                // Once the lists exist, they hold the unsaved enables and disables.
+                if (Material != null && (EnabledMaterialProperties?.Contains(mp) ?? Material.SettedProperties.Contains(mp)))
                 {
                     enabledMPList.Add(mp);
                 }

@@ -49,9 +49,9 @@ namespace WorkParamConfigToolWPF.ViewModel
         {
             _model.ShortName = Get< string >( "Value" );
             _model.Category = Get< Category >( "SelectedCategory" );
-            // Metadata is rebuilt from the edited brush alone, so any previous metadata on the
-            // model is not passed in.
-            _model.Metadata = ParameterValueMetadataHelper.EnsureMetadata( null, Get< LinearGradientBrush >( "Background" ) );
+            // Metadata is rebuilt from the edited brush and the module restriction the value already
+            // has, which this dialog does not edit.
+            _model.Metadata = ParameterValueMetadataHelper.EnsureMetadata( _model.Metadata.GetRequiredModuleName(), Get< LinearGradientBrush >( "Background" ) );
             _model.TranslatableDescription.Translate( WorkParamsInfo.Default );
 
             return _model;

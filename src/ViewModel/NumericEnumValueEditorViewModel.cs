@@ -60,7 +60,7 @@ internal class NumericEnumValueEditorViewModel : EditorDialogViewModel
         Property("Value", defaultValue, setup => setup
             .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueIsRequired", string.Empty, null)
             .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeNumeric", x => IsNumber(x))
-            .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeUnique", x => !allValues.Any(p => p.Value.ToString() == x && _model != p)));
+            .Validate("WorkParamConfigToolWPF.WorkParameterEditor.ParameterValueShouldBeUnique", x => !double.TryParse(x, out var number) || !allValues.Any(p => p.Value == number && _model != p)));
 
         Property("Keyword", _model.Keyword, validation => validation
             .Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterKeywordIsRequired", string.Empty, null)
@@ -86,7 +86,8 @@ internal class NumericEnumValueEditorViewModel : EditorDialogViewModel
 
     /// <summary>
     /// Dependent values refer to this value by its text, so references must be rewritten before the
-    /// value changes or the match on the old text is lost.
+    /// value changes or the match on the old text is lost. They get the number's own text, as the
+    /// value gives it later, not the text as typed.
     /// </summary>
     private void UpdateValue(string newValue)
     {
@@ -96,7 +97,7 @@ internal class NumericEnumValueEditorViewModel : EditorDialogViewModel
             {
                 foreach (var dependentValue in _model.Param.DependentParameters.SelectMany(x => x.DependentValues).Where(x => x.ValueReference == _model.Value.ToString()))
                 {
-                    dependentValue.ValueReference = newValue;
+                    dependentValue.ValueReference = double.Parse(newValue).ToString();
                 }
             }
         }

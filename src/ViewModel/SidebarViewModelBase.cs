@@ -56,16 +56,10 @@ namespace WorkParamConfigToolWPF.ViewModel
                 _selectedItem = value;
                 RaisePropertyChanged(() => SelectedItem);
 
-                if (_selectedItem == null)
-                {
-                    _tryNavigateToEmpty();
-                    return;
-                }
-
-                // When navigation is refused, the previous item is restored later at ContextIdle
-                // priority, so the list control finishes its own selection change first and then
-                // reflects the rollback.
-                if (!_tryNavigateToItem(_selectedItem))
+                // A cleared selection navigates to the empty page. When navigation is refused, the
+                // previous item is restored later at ContextIdle priority, so the list control
+                // finishes its own selection change first and then reflects the rollback.
+                if (!(_selectedItem == null ? _tryNavigateToEmpty() : _tryNavigateToItem(_selectedItem)))
                 {
                     (Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher).BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
                     {

@@ -119,6 +119,9 @@ namespace WorkParamConfigToolWPF.ViewModel
                             );
                     }
                 );
+
+                // The abstract editor resolves to one add-parameter screen made by the factory above.
+                SimpleIoc.Default.Register<WorkParameterEditorViewModel>(() => SimpleIoc.Default.GetInstance<Func<AddWorkParameterViewModel>>()());
             }
 
             // Registered after the factory delegates above.
@@ -144,8 +147,8 @@ namespace WorkParamConfigToolWPF.ViewModel
             }
         }
         /// <summary>
-        /// WorkParameterEditorViewModel is not registered in this constructor; only its Edit and
-        /// Add subclasses are reachable through the factories.
+        /// WorkParameterEditorViewModel is abstract: the container gives the add-parameter screen
+        /// registered for it.
         /// </summary>
         public WorkParameterEditorViewModel WorkParameterEditorViewModelInstance
         {

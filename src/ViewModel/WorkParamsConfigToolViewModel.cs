@@ -500,6 +500,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
 		private void InitializeCommands()
 		{
+			SaveCommand = new RelayCommand(Save, CanSave);
 			CloseAppCommand = new RelayCommand(CloseApp, () => true);
 			OnClosingCommand = new RelayCommand<System.ComponentModel.CancelEventArgs>(OnClosingCommandExecuted);
 			// Search only asks the view to focus its search box, so it is always enabled.

@@ -25,6 +25,14 @@ namespace WorkParamConfigToolWPF.Tests
         }
 
         [Fact]
+        public void ViewModelLocator_GivesAnAddScreenForTheWorkParameterEditor()
+        {
+            TestConfiguration.Open();
+
+            Assert.IsType<AddWorkParameterViewModel>(new ViewModelLocator().WorkParameterEditorViewModelInstance);
+        }
+
+        [Fact]
         public void TreatmentParameters_NoDefault_ClearsTheDefaultsOfTheParameter()
         {
             Helper.ReloadDAOFactory(Path.Combine(Path.GetTempPath(), "WorkParamsDB-" + Guid.NewGuid().ToString("N") + ".xml"));

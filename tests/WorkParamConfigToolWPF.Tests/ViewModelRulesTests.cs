@@ -9,6 +9,7 @@ using GalaSoft.MvvmLight.Messaging;
 using WorkParamConfigToolWPF.Services;
 using WorkParamConfigToolWPF.Utils;
 using WorkParamConfigToolWPF.ViewModel;
+using WorkParamConfigToolWPF.ViewModel.Forms;
 using WorkParamConfigToolWPF.ViewModel.TextualParameterEditor;
 using Xunit;
 
@@ -211,6 +212,11 @@ namespace WorkParamConfigToolWPF.Tests
 
             editor.Set("ParameterName", "Depth");
             Assert.False(editor.HasErrors);
+
+            // A field required without listing its empty values is empty at its type's default.
+            var required = new EditorDialogViewModel("WorkParamConfigToolWPF.WorkParameterEditor.NewNumericValue");
+            required.Property<string>("Name", null, setup => setup.Required("WorkParamConfigToolWPF.WorkParameterEditor.ParameterNameIsRequired"));
+            Assert.True(required.HasErrors);
         }
 
         [Fact]
@@ -228,6 +234,23 @@ namespace WorkParamConfigToolWPF.Tests
 
             Assert.Empty(material.MaterialParameters[0].Values);
             Assert.Empty(material.MaterialParameters[0].CategoryList);
+        }
+
+        [Fact]
+        public void MaterialEditor_KeepsAnUnsavedEnabledProperty_WhenAPropertyIsSavedOnTheOptionsPage()
+        {
+            TestConfiguration.Open();
+            Helper.DAOFactory.MaterialPropertyDAO.Save(new DentalDB.Base.WorkParameters.Model.Materials.MaterialProperty { ShortName = "Shade" });
+            var editor = new EditMaterialViewModel(Helper.DAOFactory.MaterialDAO.GetItem("ZR"), new Navigator(), null, new BusinessObjectService(), new UserAnswers());
+            var shade = editor.DisabledMaterialProperties.Single();
+
+            editor.EnablePropertyCommand.Execute(shade);
+            var saved = Helper.DAOFactory.MaterialPropertyDAO.GetItems().Single();
+            saved.ParameterDisplayMode = ParameterDisplayMode.ColoredText;
+            Messenger.Default.Send(new MaterialPropertyChangedMessage(saved, MaterialPropertyChangedMessage.PropertyChangeKind.Changed));
+
+            Assert.Equal("Shade", editor.EnabledMaterialProperties.Single().ShortName);
+            Assert.Empty(editor.DisabledMaterialProperties);
         }
 
         [Fact]

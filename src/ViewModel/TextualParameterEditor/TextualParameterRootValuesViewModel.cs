@@ -95,9 +95,7 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor {
 				// The default is found by matching ShortName against the item name, so value names
 				// must be unique in the list.
 				_param.DefaultValue = value == null ? null : _param.ParameterList.SingleOrDefault(v => v.ShortName == value.Name);
-				// The old value is sent only while a default remains; clearing the default
-				// broadcasts a null old value.
-				RaisePropertyChanged(() => DefaultValue, _param.DefaultValue == null ? null :
+				RaisePropertyChanged(() => DefaultValue,
 					Items.Cast<TextualParameterValueItemViewModel>().SingleOrDefault(i => i.ParameterValue == oldValue),
 					value, broadcast: true);
 			}
