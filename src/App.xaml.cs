@@ -392,6 +392,8 @@ namespace WorkParamConfigToolWPF
             }
             catch (Exception e)
             {
+                ErrorReporting.AddSessionEvent("Failed to load the user settings. " +
+                                               e.GetExceptionMessageIncludingInnerExceptions());
             }
 
             // The regex only matches the name at its end, but Replace changes every occurrence.

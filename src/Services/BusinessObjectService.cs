@@ -59,11 +59,13 @@ namespace WorkParamConfigToolWPF.Services
                     {
                         var copyResult = Helper.Clone(sourceWorkDefinition);
 
-                        // A failed clone returns early. The material and any work types saved
-                        // before this point stay saved, and no MaterialAddedEvent is sent.
+                        // A failed clone returns early. The material and the work definitions saved
+                        // before this point are removed again, and no MaterialAddedEvent is sent.
                         if (!copyResult.Success)
                         {
                             errorMessage = ConfigBase.Translation.StringFormat("WorkParamConfigToolWPF.Material.CopyFailed", copyResult.GetErrorMessage());
+                            DeleteWorkDefinitionsByMaterial(newShortName);
+                            materialDao.DeleteItem(newMaterial);
                             return false;
                         }
 

@@ -106,7 +106,7 @@ namespace WorkParamConfigToolWPF.Services
             if (CurrentMainContent.TryRejectChanges())
             {
                 ViewHelper.ShowHourGlassUntilIdle();
-                // The setter moves the old content into PreviousMainContent and clears
+                // The setter moves the old content and its arguments into PreviousMainContent and
                 // PreviousArgs.
                 CurrentMainContent = viewModel;
 
@@ -116,7 +116,7 @@ namespace WorkParamConfigToolWPF.Services
                 }
 
                 // Setting this here overrides the null the setter just wrote.
-                PreviousArgs = args;
+                CurrentArgs = args;
 
                 // Type checks use the exact runtime type, so subclasses of the listed view models
                 // are not matched.
@@ -126,7 +126,7 @@ namespace WorkParamConfigToolWPF.Services
                 }
                 else if (_viewsWithSidebarButWithoutSelection.Contains(CurrentMainContent.GetType()))
                 {
-                    CurrentSidebar.ClearSelectedItem();
+                    CurrentSidebar?.ClearSelectedItem();
                 }
                 (CurrentMainContent as IShowableViewModel)?.Show();
                 Messenger.Default.Send(new UpdateHeadline(CurrentMainContent.Headline));
@@ -173,6 +173,10 @@ namespace WorkParamConfigToolWPF.Services
                     // The new sidebar picks its own starting content.
                     CurrentSidebar.NavigateToDefaultMainContent();
                 }
+                else
+                {
+                    return false;
+                }
             }
 
             return true;
@@ -197,15 +201,17 @@ namespace WorkParamConfigToolWPF.Services
             {
                 AssertMainWindow();
                 // The outgoing content is read from the main window before the new value is
-                // stored.
+                // stored; it keeps the arguments it was shown with.
                 PreviousMainContent = CurrentMainContent;
-                PreviousArgs = null;
+                PreviousArgs = CurrentArgs;
+                CurrentArgs = null;
                 _mainWindow.CurrentMainContent = value;
             }
         }
 
         MainContentViewModel PreviousMainContent { get; set; }
         object PreviousArgs { get; set; }
+        object CurrentArgs { get; set; }
 
         ISidebarViewModelBase CurrentSidebar
         {

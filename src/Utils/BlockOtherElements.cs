@@ -197,14 +197,17 @@ namespace WorkParamConfigToolWPF.Utils
                     {
                         // The scroll viewer is taken from the first active element and stays
                         // cached until the overlay is cleared, so later active elements are
-                        // treated as sharing it.
+                        // treated as sharing it. An element outside any scroll viewer has none.
                         if (_scrollViewer == null)
                         {
                             var firstActiveElement = _activeElements.First();
                             _scrollViewer = FindParentScrollViewer(firstActiveElement);
-                            _scrollViewer.ScrollChanged += ScrollViewerOnScrollChanged;
+                            if (_scrollViewer != null)
+                            {
+                                _scrollViewer.ScrollChanged += ScrollViewerOnScrollChanged;
 
-                            DisableScrolling(_scrollViewer);
+                                DisableScrolling(_scrollViewer);
+                            }
                         }
 
                         // Scrolling here re-enters UpdateBlocker through ScrollChanged, which

@@ -201,8 +201,8 @@ namespace WorkParamConfigToolWPF.Utils {
             if (stepSize > 0)
             {
                 var dividend = (value - minValue) / stepSize;
-                // Keeps the int cast below from overflowing on very large quotients.
-                if (dividend > int.MaxValue)
+                // Keeps the int cast below from overflowing on very large or very small quotients.
+                if (dividend > int.MaxValue || dividend < int.MinValue)
                 {
                     Messenger.Default.Send(new NotificationMessage("WorkParamConfigToolWPF.InvalidNumericStepSize"), SHOW_WARNING_MESSAGE_BOX_TOKEN);
                     return false;

@@ -44,8 +44,8 @@ namespace WorkParamConfigToolWPF.Utils {
         private static List<MaterialPrototype> _materialPrototypes = null;
 
         /// <summary>
-        /// Filled once under the lock. Every caller gets the same list instance, so changes to it
-        /// are seen by all.
+        /// Filled once under the lock, and published only when full. Every caller gets the same list
+        /// instance, so changes to it are seen by all.
         /// </summary>
         public static List<MaterialPrototype> MaterialPrototypes
         {
@@ -57,12 +57,13 @@ namespace WorkParamConfigToolWPF.Utils {
                     {
                         if (_materialPrototypes == null)
                         {
-                            _materialPrototypes = new List<MaterialPrototype>();
+                            var materialPrototypes = new List<MaterialPrototype>();
 
                             foreach (var materialId in prototypeIds)
                             {
-                                _materialPrototypes.Add(new MaterialPrototype(materialId));
+                                materialPrototypes.Add(new MaterialPrototype(materialId));
                             }
+                            _materialPrototypes = materialPrototypes;
                         }
                     }
                 }

@@ -142,13 +142,15 @@ namespace WorkParamConfigToolWPF.Views
         #endregion Event Handlers
 
         /// <summary>
-        /// Works on a clone of the published brush, so edits reach Brush only through Apply.
+        /// Works on a clone of the published brush, so edits reach Brush only through Apply. A new
+        /// Brush replaces any unapplied edits, so nothing is left to apply or undo.
         /// </summary>
         private static void OnBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var picker = (GradientPicker)d;
             LinearGradientBrush b = (LinearGradientBrush)e.NewValue;
             picker._gradientData.Brush = b != null ? b.CloneCurrentValue() : null;
+            picker._gradientData.HasChanges = false;
         }
 
         #region Helper Classes
@@ -341,6 +343,12 @@ namespace WorkParamConfigToolWPF.Views
                         // Clear all stop wrappers.
                         Stops.Clear();
 
+                        // Unhook the replaced brush, which Apply may have published.
+                        if (_brush != null)
+                        {
+                            _brush.Changed -= OnBrushModified;
+                        }
+
                         // Update brush.
                         _brush = value;
                         if (_brush != null)
@@ -351,13 +359,7 @@ namespace WorkParamConfigToolWPF.Views
                                 Stops.Add(new GradientStopWrapper(stop));
                             }
                             // Hook brush changes.
-                            _brush.Changed += (s, e) =>
-                            {
-                                // The handler is never detached, so a replaced brush keeps its
-                                // subscription. Any change to the stops, colours or points of the
-                                // current brush sets HasChanges.
-                                HasChanges = true;
-                            };
+                            _brush.Changed += OnBrushModified;
                         }
 
                         // Notify that brush changed.
@@ -374,6 +376,14 @@ namespace WorkParamConfigToolWPF.Views
                         PropertyChanged(this, new PropertyChangedEventArgs("EndPoint"));
                     }
                 }
+            }
+
+            /// <summary>
+            /// Any change to the stops, colours or points of the current brush sets HasChanges.
+            /// </summary>
+            private void OnBrushModified(object sender, EventArgs e)
+            {
+                HasChanges = true;
             }
 
             public string StartPoint

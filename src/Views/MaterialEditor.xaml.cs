@@ -17,10 +17,11 @@ namespace WorkParamConfigToolWPF.Views
             if (DentalConfig.ConfigBase.ApplicationSettings.AutoStyleTextBlock)
                 this.SetResourceReference(Control.ForegroundProperty, "BlackBrush");
 
-            // Registers on Loaded, keyed to this view. Each NavigationHelper message then re-runs
-            // HelpUserNavigate.
+            // Registers on Loaded, keyed to this view, replacing the registration of an earlier
+            // load. Each NavigationHelper message then re-runs HelpUserNavigate.
             this.Loaded += (s, e) =>
             {
+                Messenger.Default.Unregister<WorkParamConfigToolWPF.Utils.NavigationHelper>(this);
                 Messenger.Default.Register < WorkParamConfigToolWPF.Utils.NavigationHelper >
                            (this, (WorkParamConfigToolWPF.Utils.NavigationHelper msg) =>
                            {

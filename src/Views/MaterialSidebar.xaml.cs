@@ -21,6 +21,7 @@ namespace WorkParamConfigToolWPF.Views
             {
                 tb_FilterMaterials.Focus();
 
+                Messenger.Default.Unregister<WorkParamConfigToolWPF.ViewModel.FocusSearchBox>(this);
                 Messenger.Default.Register<WorkParamConfigToolWPF.ViewModel.FocusSearchBox>(this, (WorkParamConfigToolWPF.ViewModel.FocusSearchBox msg) =>
                         {
                             tb_FilterMaterials.Focus();

@@ -21,6 +21,7 @@ namespace WorkParamConfigToolWPF.Views
             Loaded += (s, e) =>
             {
                 tb_FilterParameters.Focus();
+                Messenger.Default.Unregister<FocusSearchBox>(this);
                 Messenger.Default.Register<FocusSearchBox>(this, msg => tb_FilterParameters.Focus());
                 VisualTreeConfigurator.Walk(this);
             };

@@ -19,11 +19,12 @@ namespace WorkParamConfigToolWPF.Views
                 SetResourceReference(Control.ForegroundProperty, "BlackBrush");
             }
 
-            // The focus-request registration happens on every Loaded, so a control that is loaded
-            // again registers once more.
+            // The focus-request registration happens on every Loaded, replacing the one from an
+            // earlier load.
             Loaded += (s, e) =>
             {
                 tb_FilterWorkTypes.Focus();
+                Messenger.Default.Unregister<FocusSearchBox>(this);
                 Messenger.Default.Register<FocusSearchBox>(this, msg => tb_FilterWorkTypes.Focus());
                 VisualTreeConfigurator.Walk(this);
             };
