@@ -189,20 +189,20 @@ namespace WorkParamConfigToolWPF
             System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             e.Handled = true;
-            UnhandeledException(e.Exception);
+            UnhandledException(e.Exception);
         }
 
         /// <summary>
         /// If error reporting itself throws, a message box shows both exceptions instead. e can be
         /// null when a domain exception object is not an Exception.
         /// </summary>
-        public static void UnhandeledException(Exception e)
+        public static void UnhandledException(Exception e)
         {
             try
             {
                 DentalConfig.ErrorReporting.HandleException(e);
             }
-            catch (Exception e2)
+            catch (Exception reportingException)
             {
                 string exceptionMessages = "";
 
@@ -215,7 +215,7 @@ namespace WorkParamConfigToolWPF
                 // This fallback does not go through ErrorReporting.HandleException, so it cannot
                 // recurse.
                 SolverenMessageBox.Show(
-                    ErrorReporting.ErrorOccured + "\n\n" + e2 + " : " + exceptionMessages,
+                    ErrorReporting.ErrorOccured + "\n\n" + reportingException + " : " + exceptionMessages,
                     ErrorReporting.ErrorReportHeader);
             }
         }
@@ -223,7 +223,7 @@ namespace WorkParamConfigToolWPF
         private static void TaskScheduler_UnobservedTaskException(object sender,
             UnobservedTaskExceptionEventArgs e)
         {
-            App.UnhandeledException(e.Exception);
+            App.UnhandledException(e.Exception);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace WorkParamConfigToolWPF
         /// </summary>
         private static void HandleDomainException(object sender, UnhandledExceptionEventArgs e)
         {
-            App.UnhandeledException(e.ExceptionObject as Exception);
+            App.UnhandledException(e.ExceptionObject as Exception);
         }
 
         static private bool ErrorReporting_OnApplicationStartupDone = false;
@@ -416,7 +416,7 @@ namespace WorkParamConfigToolWPF
             DateTime now = DateTime.UtcNow;
             string portName = "NA";
             string productIdentifier = "DONGLE_" + portName;
-            string statistikVersionNumber = "_STATVERSION_2";
+            string statisticsVersionSuffix = "_STATVERSION_2";
             // The user and domain are hashed to 32 uppercase hex digits, so the plain names never
             // reach the registry.
             String machineId = Environment.UserName + "_" + Environment.UserDomainName;
@@ -436,7 +436,7 @@ namespace WorkParamConfigToolWPF
                                                 Config.ApplicationSettings.AppDirHashMD5 +
                                                 "_MUID_" +
                                                 machineId +
-                                                statistikVersionNumber;
+                                                statisticsVersionSuffix;
 
             try
             {

@@ -11,12 +11,12 @@ namespace WorkParamConfigToolWPF {
 	[System.Runtime.InteropServices.ComVisible(true)]
 	public class AssemblyDentalDBProductKindAttribute : Attribute {
 
-		String _produtKind;
+		String _productKind;
 		public String ProductKind {
-			get { return _produtKind; }
+			get { return _productKind; }
 		}
 		public AssemblyDentalDBProductKindAttribute(String productKind) {			
-			_produtKind = productKind;
+			_productKind = productKind;
 		}
 
 	}    

@@ -12,18 +12,18 @@ namespace WorkParamConfigToolWPF
             {
                 // The build part of the entry assembly version counts days since 1 Jan 2000, so
                 // build 8766 gives 2024-01-01.
-                System.DateTime buildDate = new System.DateTime(2000, 1, 1);
-                System.DateTime now = buildDate.AddDays(Assembly.GetEntryAssembly().GetName().Version.Build);
+                System.DateTime firstDay = new System.DateTime(2000, 1, 1);
+                System.DateTime buildDay = firstDay.AddDays(Assembly.GetEntryAssembly().GetName().Version.Build);
                 // Fix TFS ID 282119: The Japanese definition for date and time is not supported
-                string sBuildDate = now.Year.ToString() + "-";
+                string sBuildDate = buildDay.Year.ToString() + "-";
                 // Month and day are padded to two digits by hand so the result is always
                 // yyyy-MM-dd, whatever the current culture's date format.
-                if (now.Month.ToString().Length < 2)
+                if (buildDay.Month.ToString().Length < 2)
                     sBuildDate += "0";
-                sBuildDate += now.Month.ToString() + "-";
-                if (now.Day.ToString().Length < 2)
+                sBuildDate += buildDay.Month.ToString() + "-";
+                if (buildDay.Day.ToString().Length < 2)
                     sBuildDate += "0";
-                sBuildDate += now.Day.ToString();
+                sBuildDate += buildDay.Day.ToString();
                 return sBuildDate;
             }
         }

@@ -409,9 +409,9 @@ namespace WorkParamConfigToolWPF.Services
 
             // The parameter is also removed from every work definition of the work type. This
             // keeps a definition from holding a value the work type no longer lists.
-            foreach (var material in workType.UsedMaterials)
+            foreach (var workDefinition in workType.UsedMaterials)
             {
-                material.RemoveParameter(param);
+                workDefinition.RemoveParameter(param);
             }
         }
 

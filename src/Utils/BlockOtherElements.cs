@@ -186,7 +186,7 @@ namespace WorkParamConfigToolWPF.Utils
             }
         }
 
-        private static void UpdateBlocker(object _s, SizeChangedEventArgs _e)
+        private static void UpdateBlocker(object sender, SizeChangedEventArgs e)
         {
             // Nothing happens until a blocker Path is registered.
             if (_blocker != null)

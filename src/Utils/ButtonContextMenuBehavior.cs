@@ -39,16 +39,16 @@ namespace WorkParamConfigToolWPF.Utils
             if (sender is ButtonBase fe)
             {
                 if ((e.NewValue is bool) && ((bool)e.NewValue))
-                    fe.Click += OnMouseLeftButtonUp;
+                    fe.Click += OnButtonClick;
                 else
-                    fe.Click -= OnMouseLeftButtonUp;
+                    fe.Click -= OnButtonClick;
             }
         }
 
         /// <summary>
-        /// Despite its name, this handles Click; the button must have a ContextMenu.
+        /// The button must have a ContextMenu.
         /// </summary>
-        private static void OnMouseLeftButtonUp(object sender, RoutedEventArgs e)
+        private static void OnButtonClick(object sender, RoutedEventArgs e)
 
         {
             if (sender is FrameworkElement fe)

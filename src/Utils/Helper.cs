@@ -245,8 +245,8 @@ namespace WorkParamConfigToolWPF.Utils {
             }
             long bytes = Math.Abs(byteCount);
             int place = Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024)));
-            double num = Math.Round(bytes / Math.Pow(1024, place), 1);
-            return (Math.Sign(byteCount) * num) + suf[place];
+            double scaled = Math.Round(bytes / Math.Pow(1024, place), 1);
+            return (Math.Sign(byteCount) * scaled) + suf[place];
         }
 
         #endregion
@@ -320,15 +320,15 @@ namespace WorkParamConfigToolWPF.Utils {
 
                         return OpResult.FromSuccess((T)formatter.Deserialize(objectStream));
                     }
-                    catch (SerializationException sg)
+                    catch (SerializationException e)
                     {
-                        ErrorReporting.HandleException(sg, $"Cloning of the object of type {typeof(T).FullName} due to serialization issues");
-                        ex = sg;
+                        ErrorReporting.HandleException(e, $"Cloning of the object of type {typeof(T).FullName} due to serialization issues");
+                        ex = e;
                     }
-                    catch (Exception ex2)
+                    catch (Exception e)
                     {
-                        ErrorReporting.HandleException(ex2, $"Cloning of the object of type {typeof(T).FullName} due to generic issues");
-                        ex = ex2;
+                        ErrorReporting.HandleException(e, $"Cloning of the object of type {typeof(T).FullName} due to generic issues");
+                        ex = e;
                     }
                 }
                 return OpResult.FromError<T>(ex);
