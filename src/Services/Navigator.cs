@@ -91,7 +91,7 @@ namespace WorkParamConfigToolWPF.Services
             {
                 throw new Exception("Use the other overload to navigate to view-models of type 'CreateAndEditDataViewModel'");
             }
-            return TryNavigateTo(() => (MainContentViewModel) SimpleIoc.Default.GetInstance<T>(), null);
+            return TryNavigateTo(() => SimpleIoc.Default.GetInstance<T>(), null);
         }
 
         public bool TryNavigateTo(Func<MainContentViewModel> viewModelFactory, object args)

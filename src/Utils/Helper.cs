@@ -275,7 +275,7 @@ namespace WorkParamConfigToolWPF.Utils {
             if (string.IsNullOrEmpty(Path.GetDirectoryName(path)))
             {
                 string nameofworkparamsdb = Path.GetFileName(path);
-                _currentWorkParamsDBPath = Path.Combine(((ApplicationSettingsProviderBase)DentalDB.Config.ApplicationSettings).ConfigDir, nameofworkparamsdb);
+                _currentWorkParamsDBPath = Path.Combine(DentalDB.Config.ApplicationSettings.ConfigDir, nameofworkparamsdb);
             }
             else
             {
