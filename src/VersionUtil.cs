@@ -45,21 +45,13 @@ namespace WorkParamConfigToolWPF
                         prodVersionString += " ";
                 }
 
-                // This value is built but never used; the result below uses buildNumberString,
-                // which holds the same suffix.
-                String vendorProductNameWithVersion = Config.ApplicationSettings.VendorProductName;
-                if (Config.ApplicationSettings.ShowVendorProductVersionInWindowTitle && !String.IsNullOrEmpty(Config.ApplicationSettings.VendorProductVersion))
-                    vendorProductNameWithVersion += " " + Config.ApplicationSettings.VendorProductVersion;
-
                 String buildNumberString = "";
                 if (Config.ApplicationSettings.ShowVendorProductVersionInWindowTitle && !String.IsNullOrEmpty(Config.ApplicationSettings.VendorProductVersion))
                     buildNumberString += " " + Config.ApplicationSettings.VendorProductVersion;
 
                 // With ShowFullVersionNumber on, a build of 8766 and version 3.1, this gives "Name
                 // [Version 3.1 Engine build 8766]".
-                var s = Config.ApplicationSettings.VendorProductName + buildNumberString + " [" + prodVersionString + "Engine build " + Assembly.GetEntryAssembly().GetName().Version.Build.ToString() + "]" + (Config.Is64Bit ? " [<64-Bit>] " : "");
-
-                return s;
+                return Config.ApplicationSettings.VendorProductName + buildNumberString + " [" + prodVersionString + "Engine build " + Assembly.GetEntryAssembly().GetName().Version.Build.ToString() + "]" + (Config.Is64Bit ? " [<64-Bit>] " : "");
             }
         }
         /// <summary>

@@ -274,8 +274,7 @@ namespace WorkParamConfigToolWPF.Utils {
         {
             if (string.IsNullOrEmpty(Path.GetDirectoryName(path)))
             {
-                string nameofworkparamsdb = Path.GetFileName(path);
-                _currentWorkParamsDBPath = Path.Combine(DentalDB.Config.ApplicationSettings.ConfigDir, nameofworkparamsdb);
+                _currentWorkParamsDBPath = Path.Combine(DentalDB.Config.ApplicationSettings.ConfigDir, Path.GetFileName(path));
             }
             else
             {
@@ -307,7 +306,7 @@ namespace WorkParamConfigToolWPF.Utils {
         public static OpResult<T> Clone<T>(T RealObject)
         {
             Exception ex = null;
-            if (RealObject is WorkDefinition cl)
+            if (RealObject is WorkDefinition)
             {
                 using (Stream objectStream = new MemoryStream())
                 {
