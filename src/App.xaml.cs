@@ -250,7 +250,6 @@ namespace WorkParamConfigToolWPF
         internal static readonly bool ErrorReportingThrowTraceAsException =
             (!DebuggerIsPresent || Environment.CommandLine.Contains("/DebugExceptionHandling")) &&
             !Environment.CommandLine.Contains("/NoDebugExceptions") &&
-            !Environment.CommandLine.Contains("/NoDebugExceptions") &&
             !Environment.CommandLine.Contains("/NoThrowTraceAsException");
 
         /// <summary>
