@@ -7,7 +7,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
-using GalaSoft.MvvmLight.CommandWpf;
 using System.ComponentModel;
 using System.Linq;
 using WorkParamConfigToolWPF.Utils;
