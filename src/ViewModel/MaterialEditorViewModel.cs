@@ -860,8 +860,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 var range = _businessObjectService.GetNumericMaterialParameterDefault(Material, relevantWorkTypes, numericParam.Parameter);
 
                 var initializeMaterialParameterValue = workDefinition.GetNumericParameter(numericParam.Parameter);
-                // The cast shows range.Value is not already a double.
-                initializeMaterialParameterValue.Value = (double) range.Value;
+                initializeMaterialParameterValue.Value = range.Value;
                 initializeMaterialParameterValue.MinValue = range.Min;
                 initializeMaterialParameterValue.MaxValue = range.Max;
             }
