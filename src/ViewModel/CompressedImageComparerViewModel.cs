@@ -45,15 +45,13 @@ namespace WorkParamConfigToolWPF.ViewModel
             using (var memoryStream = new MemoryStream())
             {
                 SourceImage.Save(memoryStream, ImageFormat.Png);
-                var length = memoryStream.Length;
-                SourceImageHeadline = string.Format(ViewHelper.GetTranslation("WorkParamConfigToolWPF.CompressedImageComparer.SourceImageHeadline"), Helper.BytesToString(length));
+                SourceImageHeadline = string.Format(ViewHelper.GetTranslation("WorkParamConfigToolWPF.CompressedImageComparer.SourceImageHeadline"), Helper.BytesToString(memoryStream.Length));
             }
 
             using (var memoryStream = new MemoryStream())
             {
                 CompressedImage.Save(memoryStream, ImageFormat.Png);
-                var length = memoryStream.Length;
-                CompressedImageHeadline = string.Format(ViewHelper.GetTranslation("WorkParamConfigToolWPF.CompressedImageComparer.CompressedImageHeadline"), Helper.BytesToString(length));
+                CompressedImageHeadline = string.Format(ViewHelper.GetTranslation("WorkParamConfigToolWPF.CompressedImageComparer.CompressedImageHeadline"), Helper.BytesToString(memoryStream.Length));
             }
 
             InitializeCommands();

@@ -196,10 +196,9 @@ namespace WorkParamConfigToolWPF.ViewModel
                     .GetMethod(nameof(Get))
                     .MakeGenericMethod(_viewModelPropertyTypes[binder.Name]);
 
-                var meta = new DynamicMetaObject(
+                return new DynamicMetaObject(
                     Expression.Convert(Expression.Call(Expression.Convert(Expression, LimitType), methodInfo, new[] { arg1 }), binder.ReturnType),
                     BindingRestrictions.GetTypeRestriction(Expression, LimitType));
-                return meta;
             }
 
             public override DynamicMetaObject BindSetMember(SetMemberBinder binder, DynamicMetaObject value)
@@ -221,8 +220,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 // Set returns void, but a dynamic set must yield a value, so the block ends with a
                 // null object.
                 var result = Expression.Block(call, Expression.Default(typeof(object)));
-                var meta = new DynamicMetaObject(result, restrictions);
-                return meta;
+                return new DynamicMetaObject(result, restrictions);
             }
 
             private Type GetPropertyType(string name)

@@ -109,8 +109,7 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
         // The reload created new view models, so the added one is found by short name. First
         // throws if the material is not in the reloaded list.
-        MaterialViewModel addedMaterialVM = MaterialViewModels.First(m => m.Material.ShortName == msg.Material.ShortName);
-        SelectedItem = addedMaterialVM;
+        SelectedItem = MaterialViewModels.First(m => m.Material.ShortName == msg.Material.ShortName);
     }
 
     public RelayCommand AddMaterialCommand { get; private set; }

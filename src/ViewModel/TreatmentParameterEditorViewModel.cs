@@ -94,8 +94,7 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         private void InitParameterList()
         {
-            var daoFactory = Helper.DAOFactory;
-            ParameterList = new BindingList<TextualTreatmentParameter>(daoFactory.TreatmentParameterDAO.GetItems());
+            ParameterList = new BindingList<TextualTreatmentParameter>(Helper.DAOFactory.TreatmentParameterDAO.GetItems());
         }
 
         private void UpdateDefaultCandidates()

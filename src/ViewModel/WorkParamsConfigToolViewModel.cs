@@ -120,8 +120,7 @@ namespace WorkParamConfigToolWPF.ViewModel
             _workTypeSidebar = workTypeSidebar;
             _parameterSidebar = parameterSidebar;
             _userInteractionService = userInteractionService;
-            var dbPath = ApplicationSettings.WorkParamsDB;
-			_workParamDBDirectory = Path.GetDirectoryName(dbPath);
+			_workParamDBDirectory = Path.GetDirectoryName(ApplicationSettings.WorkParamsDB);
 			// disable jaw motion selection
 			ApplicationSettings.JawMotionShowMovementMarkerScanSelectionEffective = false;
 

@@ -50,11 +50,9 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         public void LoadWorkTypes()
         {
-            var dao = Helper.DAOFactory.WorkTypeDAO;
-
             // Sorted by WorkName; the filter then hides items in the default view without
             // reordering or removing them.
-            this.WorkTypes = new ObservableCollection<WorkType>(dao.GetItems().OrderBy(wt => wt.WorkName).ToList());
+            this.WorkTypes = new ObservableCollection<WorkType>(Helper.DAOFactory.WorkTypeDAO.GetItems().OrderBy(wt => wt.WorkName).ToList());
 
             //UI Filterung für die Liste
             _workTypesCollectionView = CollectionViewSource.GetDefaultView(this.WorkTypes);
