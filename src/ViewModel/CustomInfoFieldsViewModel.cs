@@ -18,7 +18,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         private readonly IUserInteractionService _userInteractionService;
         private List<JobCustomInfoField> _changedInfoFields;
 
-        private string _newInfoFielShortName;
+        private string _newInfoFieldShortName;
         private BindingList<JobCustomInfoField> _customInfoFields;
         private JobCustomInfoField _selectedInfoField;
 
@@ -106,10 +106,10 @@ namespace WorkParamConfigToolWPF.ViewModel
 
         public string NewInfoFieldShortName
         {
-            get { return _newInfoFielShortName; }
+            get { return _newInfoFieldShortName; }
             set
             {
-                _newInfoFielShortName = value;
+                _newInfoFieldShortName = value;
                 RaisePropertyChanged(() => NewInfoFieldShortName);
             }
         }
@@ -181,7 +181,7 @@ namespace WorkParamConfigToolWPF.ViewModel
         /// The event args are ignored; the field's new history size is taken to arrive through its
         /// own binding, so only the change is recorded.
         /// </summary>
-        private void HistorySizeChanged(EventArgs historySize)
+        private void HistorySizeChanged(EventArgs eventArgs)
         {
             UpdateDataGrid();
         }
