@@ -191,19 +191,19 @@ namespace WorkParamConfigToolWPF.ViewModel
             /// </summary>
             public override DynamicMetaObject BindGetMember(GetMemberBinder binder)
             {
-                var arg1 = Expression.Constant(binder.Name);
+                var nameArgument = Expression.Constant(binder.Name);
                 var methodInfo = typeof(EditorDialogViewModel)
                     .GetMethod(nameof(Get))
                     .MakeGenericMethod(_viewModelPropertyTypes[binder.Name]);
 
                 return new DynamicMetaObject(
-                    Expression.Convert(Expression.Call(Expression.Convert(Expression, LimitType), methodInfo, new[] { arg1 }), binder.ReturnType),
+                    Expression.Convert(Expression.Call(Expression.Convert(Expression, LimitType), methodInfo, new[] { nameArgument }), binder.ReturnType),
                     BindingRestrictions.GetTypeRestriction(Expression, LimitType));
             }
 
             public override DynamicMetaObject BindSetMember(SetMemberBinder binder, DynamicMetaObject value)
             {
-                var arg1 = Expression.Constant(binder.Name);
+                var nameArgument = Expression.Constant(binder.Name);
                 // The incoming value is converted to the registered type, so an incompatible
                 // assignment fails inside the bound call.
                 var val = Expression.Convert(value.Expression, _viewModelPropertyTypes[binder.Name]);
@@ -215,7 +215,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 var restrictions = BindingRestrictions.GetTypeRestriction(Expression, LimitType);
 
                 var call = Expression.Call(Expression.Convert(Expression, LimitType), methodInfo,
-                    new Expression[] { arg1, val });
+                    new Expression[] { nameArgument, val });
 
                 // Set returns void, but a dynamic set must yield a value, so the block ends with a
                 // null object.

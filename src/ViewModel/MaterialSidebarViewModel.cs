@@ -188,15 +188,15 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
     private void RefreshCategories()
     {
-        OpResult<MaterialFilterDefinition> inc = DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default);
+        OpResult<MaterialFilterDefinition> filterResult = DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default);
 
-        if (!inc.Success)
+        if (!filterResult.Success)
         {
-            inc.ThrowFirstError();
+            filterResult.ThrowFirstError();
             return;
         }
 
-        var filter = inc.Result;
+        var filter = filterResult.Result;
         _filter = filter;
         FilterCategories =
 

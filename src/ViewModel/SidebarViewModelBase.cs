@@ -52,7 +52,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 if (_selectedItem == value)
                     return;
 
-                var oldMaterial = _selectedItem;
+                var oldItem = _selectedItem;
                 _selectedItem = value;
                 RaisePropertyChanged(() => SelectedItem);
 
@@ -65,7 +65,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                     {
                         // Written to the field directly so that restoring the old item does not
                         // trigger navigation again.
-                        _selectedItem = oldMaterial;
+                        _selectedItem = oldItem;
                         RaisePropertyChanged(() => SelectedItem);
                     }));
                 }

@@ -60,15 +60,15 @@ namespace WorkParamConfigToolWPF.ViewModel
                 .Select(workTypeSelector =>
                 {
                     WorkType workType = workTypeSelector.WorkType;
-                    bool wasSelectedNow = wasSelected(workType);
+                    bool wasSelectedBefore = wasSelected(workType);
                     bool isSelectedNow = workTypeSelector.IsSelected;
 
-                    if (wasSelectedNow && !isSelectedNow)
+                    if (wasSelectedBefore && !isSelectedNow)
                     {
                         return new SelectionChangeItem { Type = SelectionChangeItem.ChangeType.Remove, AffectedWorkType = workType };
                     }
 
-                    if (!wasSelectedNow && isSelectedNow)
+                    if (!wasSelectedBefore && isSelectedNow)
                     {
                         return new SelectionChangeItem { Type = SelectionChangeItem.ChangeType.Add, AffectedWorkType = workType };
                     }
