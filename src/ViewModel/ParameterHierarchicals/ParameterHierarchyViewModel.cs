@@ -46,24 +46,24 @@ namespace WorkParamConfigToolWPF.ViewModel.ParameterHierarchicals {
 			}
 		}
 
-		private void OnPropertyChanged(PropertyChangedMessageBase obj) {
-			ParameterHierarchyListNode sender = obj.Sender as ParameterHierarchyListNode;
+		private void OnPropertyChanged(PropertyChangedMessageBase message) {
+			ParameterHierarchyListNode sender = message.Sender as ParameterHierarchyListNode;
 			if (sender != null) {
-				if (obj.PropertyName == "SelectedItem") {
+				if (message.PropertyName == "SelectedItem") {
 					ListNodeContainer container = Nodes.SingleOrDefault(c => c.ListNode==sender);
 					if (container != null) {
 						// This is the index of the column right after the sender's column.
-						int containerIndex= Nodes.IndexOf(container) + 1;
+						int nextColumnIndex= Nodes.IndexOf(container) + 1;
 						bool hasChildren = sender.SelectedItem != null;
 						// When there is a selection, one column after the sender is kept and
 						// reused for the new child list.
-						int itemsToRemoveCount = Nodes.Count - containerIndex - (hasChildren ? 1 : 0);
+						int itemsToRemoveCount = Nodes.Count - nextColumnIndex - (hasChildren ? 1 : 0);
 						for (int i=0; i < itemsToRemoveCount; i++) {
 							Nodes.RemoveAt(Nodes.Count - 1);
 						}
 						if (hasChildren) {
 							var childList = sender.SelectedItem.ChildList;
-							if (Nodes.Count <= containerIndex) {
+							if (Nodes.Count <= nextColumnIndex) {
 								Nodes.Add(new ListNodeContainer());
 							}
 							Nodes[Nodes.Count - 1].ListNode = childList;

@@ -32,9 +32,9 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor {
 			// Adds a value through the editor dialog; the first value added to a parameter with no
 			// default becomes the default.
 			NewValueCommand = new RelayCommand(() => {
-				var edt = new TextualParameterValueEditorViewModel(Items.Cast<TextualParameterValueItemViewModel>().ToList(), parameterDisplayManager.HasColorfulDisplayMode(param));
-				if (userInteractionService.ShowDialog(edt)) {
-					ParamTextValue modifiedValueItem = edt.UpdateModel();
+				var editor = new TextualParameterValueEditorViewModel(Items.Cast<TextualParameterValueItemViewModel>().ToList(), parameterDisplayManager.HasColorfulDisplayMode(param));
+				if (userInteractionService.ShowDialog(editor)) {
+					ParamTextValue modifiedValueItem = editor.UpdateModel();
 					// The new value must point back to its parameter before it joins the list.
 					modifiedValueItem.Parameter = _param;
 
@@ -51,10 +51,10 @@ namespace WorkParamConfigToolWPF.ViewModel.TextualParameterEditor {
 				}
 			}, true);
 			EditValueCommand = new RelayCommand<TextualParameterValueItemViewModel>((item) => {
-				var edt = new TextualParameterValueEditorViewModel(item.ParameterValue, Items.Cast<TextualParameterValueItemViewModel>().ToList(), parameterDisplayManager.HasColorfulDisplayMode(param));
-				if (userInteractionService.ShowDialog(edt)) {
-					if (edt.HasChanges) {
-						edt.UpdateModel();
+				var editor = new TextualParameterValueEditorViewModel(item.ParameterValue, Items.Cast<TextualParameterValueItemViewModel>().ToList(), parameterDisplayManager.HasColorfulDisplayMode(param));
+				if (userInteractionService.ShowDialog(editor)) {
+					if (editor.HasChanges) {
+						editor.UpdateModel();
 						// Reassigning Name raises its change notice; the message after it makes
 						// the hierarchy refresh too.
 						item.Name = item.Name; //RaisePropertyChanged is not enough, we need to update the tree
