@@ -191,20 +191,19 @@ namespace WorkParamConfigToolWPF.ViewModel
             /// </summary>
             public override DynamicMetaObject BindGetMember(GetMemberBinder binder)
             {
-                var arg1 = Expression.Constant(binder.Name);
+                var nameArgument = Expression.Constant(binder.Name);
                 var methodInfo = typeof(EditorDialogViewModel)
                     .GetMethod(nameof(Get))
                     .MakeGenericMethod(_viewModelPropertyTypes[binder.Name]);
 
-                var meta = new DynamicMetaObject(
-                    Expression.Convert(Expression.Call(Expression.Convert(Expression, LimitType), methodInfo, new[] { arg1 }), binder.ReturnType),
+                return new DynamicMetaObject(
+                    Expression.Convert(Expression.Call(Expression.Convert(Expression, LimitType), methodInfo, new[] { nameArgument }), binder.ReturnType),
                     BindingRestrictions.GetTypeRestriction(Expression, LimitType));
-                return meta;
             }
 
             public override DynamicMetaObject BindSetMember(SetMemberBinder binder, DynamicMetaObject value)
             {
-                var arg1 = Expression.Constant(binder.Name);
+                var nameArgument = Expression.Constant(binder.Name);
                 // The incoming value is converted to the registered type, so an incompatible
                 // assignment fails inside the bound call.
                 var val = Expression.Convert(value.Expression, _viewModelPropertyTypes[binder.Name]);
@@ -216,13 +215,12 @@ namespace WorkParamConfigToolWPF.ViewModel
                 var restrictions = BindingRestrictions.GetTypeRestriction(Expression, LimitType);
 
                 var call = Expression.Call(Expression.Convert(Expression, LimitType), methodInfo,
-                    new Expression[] { arg1, val });
+                    new Expression[] { nameArgument, val });
 
                 // Set returns void, but a dynamic set must yield a value, so the block ends with a
                 // null object.
                 var result = Expression.Block(call, Expression.Default(typeof(object)));
-                var meta = new DynamicMetaObject(result, restrictions);
-                return meta;
+                return new DynamicMetaObject(result, restrictions);
             }
 
             private Type GetPropertyType(string name)

@@ -7,7 +7,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
-using GalaSoft.MvvmLight.CommandWpf;
 using System.ComponentModel;
 using System.Linq;
 using WorkParamConfigToolWPF.Utils;
@@ -861,8 +860,7 @@ namespace WorkParamConfigToolWPF.ViewModel
                 var range = _businessObjectService.GetNumericMaterialParameterDefault(Material, relevantWorkTypes, numericParam.Parameter);
 
                 var initializeMaterialParameterValue = workDefinition.GetNumericParameter(numericParam.Parameter);
-                // The cast shows range.Value is not already a double.
-                initializeMaterialParameterValue.Value = (double) range.Value;
+                initializeMaterialParameterValue.Value = range.Value;
                 initializeMaterialParameterValue.MinValue = range.Min;
                 initializeMaterialParameterValue.MaxValue = range.Max;
             }

@@ -109,8 +109,7 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
         // The reload created new view models, so the added one is found by short name. First
         // throws if the material is not in the reloaded list.
-        MaterialViewModel addedMaterialVM = MaterialViewModels.First(m => m.Material.ShortName == msg.Material.ShortName);
-        SelectedItem = addedMaterialVM;
+        SelectedItem = MaterialViewModels.First(m => m.Material.ShortName == msg.Material.ShortName);
     }
 
     public RelayCommand AddMaterialCommand { get; private set; }
@@ -189,15 +188,15 @@ public class MaterialSidebarViewModel : SidebarViewModelBase<MaterialViewModel>
 
     private void RefreshCategories()
     {
-        OpResult<MaterialFilterDefinition> inc = DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default);
+        OpResult<MaterialFilterDefinition> filterResult = DentalDB.DentalObjects.Utils.Utils.GetMaterialFilter(WorkParamsInfo.Default);
 
-        if (!inc.Success)
+        if (!filterResult.Success)
         {
-            inc.ThrowFirstError();
+            filterResult.ThrowFirstError();
             return;
         }
 
-        var filter = inc.Result;
+        var filter = filterResult.Result;
         _filter = filter;
         FilterCategories =
 
