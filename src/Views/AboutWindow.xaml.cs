@@ -63,7 +63,7 @@ The term {0} is referred to because this software provides the functionality to 
                 // in clinician mode.
                 ConfigBase.Icon.AddIconResource("ManufacturerIcon", true);
             }
-            ProgrammIcon.Source = (ImageSource)ConfigBase.Icon[DentalDB.Config.ApplicationSettings.IsClincianMode ? "ManufacturerIcon" : "ApplicationIcon"];
+            ProgramIcon.Source = (ImageSource)ConfigBase.Icon[DentalDB.Config.ApplicationSettings.IsClincianMode ? "ManufacturerIcon" : "ApplicationIcon"];
 
             // Runs after all labels and the icon are set, so the walk sees the final content.
             VisualTreeConfigurator.Walk(this);

@@ -85,7 +85,7 @@ namespace WorkParamConfigToolWPF.Views
             if((pos.X / this.srcImg.Width) < this.swipeSlider.Value)
                 this.SetSourceAsCurrentLookingGlass();
             else
-                this.SetCompressedAsCurrentLookingGLass();
+                this.SetCompressedAsCurrentLookingGlass();
 
             // If the second glass would pass the image's right edge, it is moved to the left of
             // the first glass.
@@ -125,7 +125,7 @@ namespace WorkParamConfigToolWPF.Views
             this.otherHeadline.Text = this.cmpImageHeadline.Text;
         }
         
-        private void SetCompressedAsCurrentLookingGLass()
+        private void SetCompressedAsCurrentLookingGlass()
         {
             this.lookingGlassImageCurrent.Source = this.cmpImg.Source;
             this.lookingGlassImageOther.Source = this.srcImg.Source;

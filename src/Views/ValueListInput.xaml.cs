@@ -44,10 +44,10 @@ namespace WorkParamConfigToolWPF.Views
 		/// </summary>
 		private bool HasListboxItemParent(FrameworkElement fe)
 		{
-			DependencyObject doParentsExist = fe;
-			while ((doParentsExist = VisualTreeHelper.GetParent(doParentsExist)) != null)
+			DependencyObject parent = fe;
+			while ((parent = VisualTreeHelper.GetParent(parent)) != null)
 			{
-				if (doParentsExist is ListBoxItem)
+				if (parent is ListBoxItem)
 				{
 					return true;
 				}
