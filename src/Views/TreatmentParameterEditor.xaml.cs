@@ -12,8 +12,7 @@ namespace WorkParamConfigToolWPF.Views
 		public TreatmentParameterEditor()
 		{
 			InitializeComponent();
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
 			VisualTreeConfigurator.Walk(this);

@@ -14,8 +14,7 @@ namespace WorkParamConfigToolWPF.Views
 		{
 			InitializeComponent();
 			Owner = owner;
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
 			VisualTreeConfigurator.Walk(this);

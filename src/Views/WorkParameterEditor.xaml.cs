@@ -10,8 +10,7 @@ namespace WorkParamConfigToolWPF.Views
 		public WorkParameterEditor()
 		{
 			InitializeComponent();
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
 			var window = Window.GetWindow(this);

@@ -61,8 +61,7 @@ namespace WorkParamConfigToolWPF.Views
 				SizeLeftContentContainerToMaterials(2);
 			};
 			ApplySkin();
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
 		}
