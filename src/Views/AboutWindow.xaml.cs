@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -42,8 +41,6 @@ The term {0} is referred to because this software provides the functionality to 
             InitializeComponent();
             this.DataContext = this;
 
-            StringBuilder sb = new StringBuilder();
-
             tbProductName.Content = string.Format("{0} {1} {2}", Config.ApplicationSettings.VendorProductName, Config.ApplicationSettings.VendorProductVersion, Config.ApplicationSettings.VendorProductVersionAboutBoxExtended);
 
             // The identifier label stays collapsed unless the current mode produces a value.
@@ -54,7 +51,6 @@ The term {0} is referred to because this software provides the functionality to 
                 udiLabel.Visibility = System.Windows.Visibility.Visible;
             }
 
-            Version version = Assembly.GetEntryAssembly().GetName().Version;
             tbVersion.Content = VersionUtil.EngineBuildString;
 
             if (DentalDB.Config.ApplicationSettings.IsClincianMode)

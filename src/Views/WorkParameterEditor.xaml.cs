@@ -13,7 +13,6 @@ namespace WorkParamConfigToolWPF.Views
 			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
-			var window = Window.GetWindow(this);
 			// Focus is set on Loaded because the element is not yet part of a window in the
 			// constructor.
 			this.Loaded += (s, e) =>

@@ -17,7 +17,6 @@ namespace WorkParamConfigToolWPF.Views
                 SetResourceReference(Control.ForegroundProperty, "BlackBrush");
             }
 
-            Window.GetWindow(this);
             // Focus and the tree walk wait for Loaded, because the named text box cannot take
             // focus before the control is in a window.
             Loaded += (s, e) =>
