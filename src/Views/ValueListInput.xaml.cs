@@ -15,8 +15,7 @@ namespace WorkParamConfigToolWPF.Views
 		{
 			InitializeComponent();
 			Owner = owner;
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
 			VisualTreeConfigurator.Walk(this);
@@ -44,10 +43,10 @@ namespace WorkParamConfigToolWPF.Views
 		/// </summary>
 		private bool HasListboxItemParent(FrameworkElement fe)
 		{
-			DependencyObject doParentsExist = fe;
-			while ((doParentsExist = VisualTreeHelper.GetParent(doParentsExist)) != null)
+			DependencyObject parent = fe;
+			while ((parent = VisualTreeHelper.GetParent(parent)) != null)
 			{
-				if (doParentsExist is ListBoxItem)
+				if (parent is ListBoxItem)
 				{
 					return true;
 				}

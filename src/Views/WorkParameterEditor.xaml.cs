@@ -10,11 +10,9 @@ namespace WorkParamConfigToolWPF.Views
 		public WorkParameterEditor()
 		{
 			InitializeComponent();
-			var appSettings = ConfigBase.ApplicationSettings;
-			if (appSettings.AutoStyleTextBlock) {
+			if (ConfigBase.ApplicationSettings.AutoStyleTextBlock) {
 				SetResourceReference(ForegroundProperty, "BlackBrush");
 			}
-			var window = Window.GetWindow(this);
 			// Focus is set on Loaded because the element is not yet part of a window in the
 			// constructor.
 			this.Loaded += (s, e) =>
